@@ -6,6 +6,7 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 using System.Windows.Automation;
+using System.Windows.Automation.Text;
 
 namespace OBVANIA.Net.Tester
 {
@@ -1707,7 +1708,7 @@ namespace OBVANIA.Net.Tester
 						string prevText = uiElements.ReturnInnerText(WindowID,ElementID);
 						string NewText = "";
 
-						NewText = textPatternRangeArr[0].DocumentRange.GetText(-1);
+						NewText = textPattern.DocumentRange.GetText(-1);
 						if (prevText!=NewText){
 							// The stored text is updated at once, so the next keystroke compares
 							// against it and replaces the same pending step.
