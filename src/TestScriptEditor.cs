@@ -2265,6 +2265,8 @@ namespace OBVANIA.Net.Tester
 				testResult.WriteTestCaseResult(actionNode.Text, resultString, uiElement.LastComment);
 				Thread.Sleep(DelayPeriod);
 				ExecuteCheckActions(actionNode, result);
+				// The check is reported once, above; its branch steps report themselves.
+				return;
 			}//end: check
 			else{
 				if (actionNode.Operation == "Delay"){

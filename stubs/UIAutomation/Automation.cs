@@ -104,12 +104,21 @@ namespace System.Windows.Automation
                     Hook(source, "TextChanged", new EventHandler((s, a) =>
                         eventHandler(source, new AutomationPropertyChangedEventArgs(ValuePattern.ValueProperty, null, control.Text))));
                 if (control is CheckBox && wanted.Contains(TogglePattern.ToggleStateProperty))
-                    Hook(source, "CheckStateChanged", new EventHandler((s, a) =>
+                {
+                    // Mono raises CheckedChanged or CheckStateChanged or both for one change.
+                    ToggleState last = source.Read(c => TogglePattern.ToToggleState(((CheckBox)c).CheckState));
+                    EventHandler toggled = (s, a) =>
                     {
-                        int state = (int)TogglePattern.ToToggleState(((CheckBox)control).CheckState);
+                        ToggleState state = TogglePattern.ToToggleState(((CheckBox)control).CheckState);
+                        if (state == last)
+                            return;
+                        last = state;
                         for (int i = 0; i < 2; i++)
-                            eventHandler(source, new AutomationPropertyChangedEventArgs(TogglePattern.ToggleStateProperty, null, state));
-                    }));
+                            eventHandler(source, new AutomationPropertyChangedEventArgs(TogglePattern.ToggleStateProperty, null, (int)state));
+                    };
+                    Hook(source, "CheckedChanged", toggled);
+                    Hook(source, "CheckStateChanged", toggled);
+                }
                 if (control is Form && wanted.Contains(AutomationElement.BoundingRectangleProperty))
                 {
                     EventHandler moved = (s, a) =>

@@ -1,0 +1,101 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace OBVANIA.Net.Tester.Tests
+{
+    /// <summary>
+    /// Shared setup: a suite made for the test, a small form standing for the application under
+    /// test, and a message pump to wait on the program's posted work.
+    /// </summary>
+    static class Fixtures
+    {
+        public static TestSuiteManager NewSuite()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "obvania-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            TestSuiteManager manager = new TestSuiteManager();
+            Assert(manager.CreateTestSuite(Path.Combine(folder, "Suite.testsuite")) != string.Empty, manager.LastError);
+            return manager;
+        }
+
+        public static ImageList IconList()
+        {
+            ImageList icons = new ImageList();
+            for (int i = 0; i < 41; i++)
+                icons.Images.Add(new Bitmap(16, 16));
+            return icons;
+        }
+
+        /// <summary>
+        /// A script editor on the suite's manager, in a shown form so that it has a handle.
+        /// </summary>
+        public static TestScriptEditor NewEditor(TestSuiteManager manager)
+        {
+            TestScriptEditor editor = new TestScriptEditor();
+            editor.testsuitemanager = manager;
+            editor.IconList = IconList();
+            editor.Dock = DockStyle.Fill;
+            Form host = new Form();
+            host.Controls.Add(editor);
+            host.Show();
+            editor.LoadFile("TestScript");
+            return editor;
+        }
+
+        public static void PumpUntil(Func<bool> done)
+        {
+            DateTime deadline = DateTime.Now.AddSeconds(20);
+            while (!done())
+            {
+                Assert(DateTime.Now < deadline, "timed out");
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+        }
+
+        public static void Pump()
+        {
+            for (int i = 0; i < 20; i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(5);
+            }
+        }
+
+        static void Assert(bool condition, string message)
+        {
+            if (!condition)
+                throw new InvalidOperationException(message);
+        }
+    }
+
+    /// <summary>
+    /// Stands for the application under test: a textbox, a button and a checkbox.
+    /// </summary>
+    class AutForm : Form
+    {
+        public TextBox textBox = new TextBox();
+        public Button button = new Button();
+        public CheckBox checkBox = new CheckBox();
+        public int Clicks;
+
+        public AutForm()
+        {
+            Text = "Application";
+            textBox.Name = "textBox";
+            button.Name = "button";
+            button.Text = "&Go";
+            button.Top = 30;
+            button.Click += delegate { Clicks++; };
+            checkBox.Name = "checkBox";
+            checkBox.Text = "Option";
+            checkBox.Top = 60;
+            Controls.AddRange(new Control[] { textBox, button, checkBox });
+            Show();
+            Fixtures.Pump();
+        }
+    }
+}
