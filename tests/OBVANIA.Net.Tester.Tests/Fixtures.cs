@@ -12,6 +12,12 @@ namespace OBVANIA.Net.Tester.Tests
     /// </summary>
     static class Fixtures
     {
+        static Fixtures()
+        {
+            // The recent suites (AppInfo) go to a folder of the tests, not the user's.
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "obvania-config-" + Guid.NewGuid().ToString("N")));
+        }
+
         public static TestSuiteManager NewSuite()
         {
             string folder = Path.Combine(Path.GetTempPath(), "obvania-" + Guid.NewGuid().ToString("N"));
@@ -43,6 +49,67 @@ namespace OBVANIA.Net.Tester.Tests
             host.Show();
             editor.LoadFile("TestScript");
             return editor;
+        }
+
+        public static MainForm StartMainWindow()
+        {
+            Pump();
+            MainForm main = new MainForm();
+            main.Show();
+            Pump();
+            return main;
+        }
+
+        /// <summary>
+        /// Clicks a menu command of the main window, given by its menu's and its own text.
+        /// </summary>
+        public static void Click(MainForm main, string menu, string command)
+        {
+            foreach (ToolStripMenuItem top in main.MainMenuStrip.Items)
+            {
+                foreach (ToolStripItem item in top.DropDownItems)
+                {
+                    if (top.Text.Replace("&", "") == menu && item.Text.Replace("&", "") == command)
+                    {
+                        item.PerformClick();
+                        Pump();
+                        return;
+                    }
+                }
+            }
+            throw new InvalidOperationException(menu + " > " + command + " not found");
+        }
+
+        public static T Find<T>(Control parent) where T : Control
+        {
+            foreach (Control child in parent.Controls)
+            {
+                T found = child as T ?? Find<T>(child);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        public static TreeNode FindNode(TreeNodeCollection nodes, string text)
+        {
+            foreach (TreeNode node in nodes)
+            {
+                TreeNode found = node.Text == text ? node : FindNode(node.Nodes, text);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Double-clicks a node as the mouse does.
+        /// </summary>
+        public static void DoubleClick(TreeNode node)
+        {
+            typeof(TreeView).GetMethod("OnNodeMouseDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(node.TreeView, new object[] { new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 2, 0, 0) });
+            Pump();
         }
 
         public static void PumpUntil(Func<bool> done)
