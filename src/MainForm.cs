@@ -134,7 +134,11 @@ namespace OBVANIA.Net.Tester
             if (node is TestSuiteExplorer.TestScriptNode)
                 OpenTestScript(node.Text);
             else if (node is TestSuiteExplorer.GUIMapNode)
-                ShowDocument(new GUIMapView(testsuitemanager.ReturnGUIMapFileName(node.Text), IconList));
+            {
+                GUIMapView view = new GUIMapView(testsuitemanager.ReturnGUIMapFileName(node.Text), IconList);
+                view.TabText = view.Text = node.Text;
+                ShowDocument(view);
+            }
             else if (node is TestSuiteExplorer.ReportNode)
                 ShowDocument(new ReportView(Path.Combine(testsuitemanager.testsuitepath, testsuitemanager.ReturnReportFileName(node.Text))));
             else if (node is TestSuiteExplorer.AUTConfigNode)

@@ -96,9 +96,8 @@ namespace OBVANIA.Net.Tester
             foreach (string gfxTestScriptName in testsuitemanager.ReturnTestScriptsCollection())
             {
                 TestScriptNode TestScriptsChildNode = new TestScriptNode(gfxTestScriptName);
-                // Delete, rename and copy all go through this menu, which is attached only to
-                // script nodes. GUI map nodes get no menu, so the GUI map branch of the delete
-                // handler is not reached from the tree as built here.
+                // Delete, rename and copy all go through this menu. GUI map nodes get it too,
+                // without Copy (see ContextMenuRenameRemove_Opening).
                 TestScriptsChildNode.ContextMenuStrip = this.ContextMenuRenameRemove;
                 TestScriptsRootNode.Nodes.Add(TestScriptsChildNode);
             }
@@ -106,6 +105,7 @@ namespace OBVANIA.Net.Tester
             foreach (string gfxTestScriptName in testsuitemanager.ReturnGUIMapsCollection())
             {
                 GUIMapNode GUIMapChildNode = new GUIMapNode(gfxTestScriptName);
+                GUIMapChildNode.ContextMenuStrip = this.ContextMenuRenameRemove;
                 GUIMapRootNode.Nodes.Add(GUIMapChildNode);
             }
 
@@ -167,6 +167,8 @@ namespace OBVANIA.Net.Tester
 
         private void ContextMenuRenameRemove_Opening(object sender, CancelEventArgs e)
         {
+            // Only scripts can be copied.
+            copyToolStripMenuItem.Visible = treeView.SelectedNode is TestScriptNode;
         }
 
         private void removeToolStripMenuItem_Click(object sender, EventArgs e)

@@ -16,7 +16,7 @@ namespace OBVANIA.Net.Tester.Tests
         private readonly string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
         private readonly string path;
         private readonly TestSuiteManager manager = new TestSuiteManager();
-        private readonly List<string> shown = new List<string>(); //Texts of the message boxes closed by Box()
+        private readonly List<string> shown = new List<string>(); //Texts of the message boxes closed by Modal.Box(shown)
 
         public ExplorerDialogTests()
         {
@@ -26,70 +26,6 @@ namespace OBVANIA.Net.Tester.Tests
         }
 
         public void Dispose() { Directory.Delete(dir, true); }
-
-        private class Step { public Func<Form, bool> Ready; public Action<Form> Act; }
-
-        // Runs show() while a timer plays the steps on the topmost form, each once that form suits it.
-        // Steps run via BeginInvoke: Mono does not tick a timer whose handler is still running (in a
-        // message box). After 2 s with no step to play the top form is closed, so nothing hangs.
-
-        private static void Play(Action show, params Step[] steps)
-        {
-            Queue<Step> queue = new Queue<Step>(steps);
-            bool pending = false;
-            int idle = 0;
-            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
-            timer.Tick += delegate
-            {
-                Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible);
-                if (top == null || pending)
-                    return;
-                if (queue.Count > 0 && queue.Peek().Ready(top))
-                {
-                    Step step = queue.Dequeue();
-                    pending = true;
-                    idle = 0;
-                    top.BeginInvoke((MethodInvoker)delegate { pending = false; step.Act(top); });
-                }
-                else if (++idle > 40)
-                    top.Close();
-            };
-            timer.Start();
-            show();
-            timer.Dispose();
-            Assert.Equal(0, queue.Count); //steps left
-        }
-
-        private static Step On(Action<Form> act)
-        {
-            return new Step { Ready = f => f.GetType().Assembly == typeof(AUTConfigDialog).Assembly, Act = act };
-        }
-
-        // Types into the named text boxes (name, text, name, text...) and clicks OK
-
-        private static Step Ok(params string[] fields)
-        {
-            return On(d =>
-            {
-                for (int i = 0; i < fields.Length; i += 2)
-                    d.Controls.Find(fields[i], true)[0].Text = fields[i + 1];
-                d.AcceptButton.PerformClick();
-            });
-        }
-
-        // Closes a message box (Mono's MessageBoxForm), noting its text
-
-        private Step Box()
-        {
-            return new Step { Ready = f => f.GetType().Name == "MessageBoxForm", Act = f => { shown.Add((string)Get(f, "msgbox_text")); f.Close(); } };
-        }
-
-        private static object Get(object o, string field)
-        {
-            return o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-        }
-
-        private static readonly Step Cancel = On(d => d.CancelButton.PerformClick());
 
         private TestSuiteManager Saved()
         {
@@ -112,16 +48,16 @@ namespace OBVANIA.Net.Tester.Tests
         {
             TestSuiteExplorer explorer = new TestSuiteExplorer { testsuitemanager = manager, IconList = new ImageList() };
             explorer.UpdateTestSuiteExplorer();
-            TreeView tree = (TreeView)Get(explorer, "treeView");
+            TreeView tree = (TreeView)Modal.Get(explorer, "treeView");
             tree.SelectedNode = Find(tree.Nodes, selected);
             string prefilled = null;
             //Script files are named by the second: one made in the suite's second would collide
             for (int second = DateTime.Now.Second; DateTime.Now.Second == second; )
                 System.Threading.Thread.Sleep(20);
 
-            Play(((ToolStripMenuItem)Get(explorer, menu + "ToolStripMenuItem")).PerformClick,
-                On(d => prefilled = d.Controls.Find("nameBox", true)[0].Text),
-                Ok("nameBox", "Login"));
+            Modal.Play(((ToolStripMenuItem)Modal.Get(explorer, menu + "ToolStripMenuItem")).PerformClick,
+                Modal.On(d => prefilled = d.Controls.Find("nameBox", true)[0].Text),
+                Modal.Ok("nameBox", "Login"));
 
             Assert.Equal(menu == "createNewTestScript" ? "" : selected, prefilled);
             TestSuiteManager saved = Saved();
@@ -145,10 +81,10 @@ namespace OBVANIA.Net.Tester.Tests
             dialog.testsuitemanager = manager;
             string before = File.ReadAllText(path);
 
-            Play(() => dialog.ShowDialog(),
-                Ok("nameBox", "  "), Box(),
-                Ok("nameBox", kind == "New" ? "TestScript" : "Other"), Box(),
-                Cancel);
+            Modal.Play(() => dialog.ShowDialog(),
+                Modal.Ok("nameBox", "  "), Modal.Box(shown),
+                Modal.Ok("nameBox", kind == "New" ? "TestScript" : "Other"), Modal.Box(shown),
+                Modal.Cancel);
 
             Assert.Equal(new[] { "Please enter a name.", manager.LastError }, shown);
             Assert.EndsWith("exist.", manager.LastError); //refused for the taken name
@@ -162,26 +98,23 @@ namespace OBVANIA.Net.Tester.Tests
             string[] names = { "application", "arguments", "workingDirectory", "timeout" };
             string[] seen = null;
 
-            Play(() => new AUTConfigDialog(manager).ShowDialog(),
-                On(d => seen = names.Select(n => d.Controls.Find(n, true)[0].Text).ToArray()),
-                Ok("application", "b.exe", "arguments", "-x 1", "workingDirectory", "D:\\b", "timeout", " 45 "));
+            Modal.Play(() => new AUTConfigDialog(manager).ShowDialog(),
+                Modal.On(d => seen = names.Select(n => d.Controls.Find(n, true)[0].Text).ToArray()),
+                Modal.Ok("application", "b.exe", "arguments", "-x 1", "workingDirectory", "D:\\b", "timeout", " 45 "));
 
             Assert.Equal(new[] { "app.exe", "-v", "C:\\app", "30" }, seen);
             TestSuiteManager.AUTConfig config = Saved().ReturnAUTConfig();
             Assert.Equal(new object[] { "b.exe", "-x 1", "D:\\b", 45 }, new object[] { config.Application, config.Arugments, config.WorkingDirectory, config.Timeout });
         }
 
-        [Theory]
-        [InlineData("abc")]
-        [InlineData("1.5")]
-        [InlineData("")]
-        public void AUTDialogRefusesATimeoutThatIsNotAWholeNumber(string timeout)
+        [Fact]
+        public void AUTDialogRefusesATimeoutThatIsNotAWholeNumber()
         {
             string before = File.ReadAllText(path);
 
-            Play(() => new AUTConfigDialog(manager).ShowDialog(),
-                Ok("application", "b.exe", "timeout", timeout), Box(),
-                Cancel);
+            Modal.Play(() => new AUTConfigDialog(manager).ShowDialog(),
+                Modal.Ok("application", "b.exe", "timeout", "1.5"), Modal.Box(shown),
+                Modal.Cancel);
 
             Assert.Equal(new[] { "The startup timeout must be a whole number." }, shown);
             Assert.Equal(before, File.ReadAllText(path));

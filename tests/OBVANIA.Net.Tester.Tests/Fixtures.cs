@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 
@@ -61,23 +64,25 @@ namespace OBVANIA.Net.Tester.Tests
         }
 
         /// <summary>
-        /// Clicks a menu command of the main window, given by its menu's and its own text.
+        /// A menu command of the main window, given by its menu's and its own text.
         /// </summary>
-        public static void Click(MainForm main, string menu, string command)
+        public static ToolStripMenuItem MenuItem(MainForm main, string menu, string command)
         {
             foreach (ToolStripMenuItem top in main.MainMenuStrip.Items)
             {
                 foreach (ToolStripItem item in top.DropDownItems)
                 {
                     if (top.Text.Replace("&", "") == menu && item.Text.Replace("&", "") == command)
-                    {
-                        item.PerformClick();
-                        Pump();
-                        return;
-                    }
+                        return (ToolStripMenuItem)item;
                 }
             }
             throw new InvalidOperationException(menu + " > " + command + " not found");
+        }
+
+        public static void Click(MainForm main, string menu, string command)
+        {
+            MenuItem(main, menu, command).PerformClick();
+            Pump();
         }
 
         public static T Find<T>(Control parent) where T : Control
@@ -163,6 +168,83 @@ namespace OBVANIA.Net.Tester.Tests
             Controls.AddRange(new Control[] { textBox, button, checkBox });
             Show();
             Fixtures.Pump();
+        }
+    }
+}
+
+namespace OBVANIA.Net.Tester.Tests
+{
+    /// <summary>
+    /// Drives modal dialogs and message boxes: Play runs show() while a timer plays the steps on
+    /// the topmost form, each once that form suits it. Steps run through BeginInvoke, as Mono does
+    /// not tick a timer whose handler is still running (in a message box). After 2 s with no step
+    /// to play the top form is closed, so nothing hangs.
+    /// </summary>
+    static class Modal
+    {
+        public class Step { public Func<Form, bool> Ready; public Action<Form> Act; }
+
+        public static void Play(Action show, params Step[] steps)
+        {
+            Queue<Step> queue = new Queue<Step>(steps);
+            bool pending = false;
+            int idle = 0;
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += delegate
+            {
+                Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible);
+                if (top == null || pending)
+                    return;
+                if (queue.Count > 0 && queue.Peek().Ready(top))
+                {
+                    Step step = queue.Dequeue();
+                    pending = true;
+                    idle = 0;
+                    top.BeginInvoke((MethodInvoker)delegate { pending = false; step.Act(top); });
+                }
+                else if (++idle > 40)
+                    top.Close();
+            };
+            timer.Start();
+            show();
+            timer.Dispose();
+            Xunit.Assert.Equal(0, queue.Count); //steps left
+        }
+
+        /// <summary>
+        /// Acts on the program's modal dialog.
+        /// </summary>
+        public static Step On(Action<Form> act)
+        {
+            return new Step { Ready = f => f.Modal && f.GetType().Assembly == typeof(MainForm).Assembly, Act = act };
+        }
+
+        /// <summary>
+        /// Types into the named text boxes (name, text, name, text...) and clicks OK.
+        /// </summary>
+        public static Step Ok(params string[] fields)
+        {
+            return On(d =>
+            {
+                for (int i = 0; i < fields.Length; i += 2)
+                    d.Controls.Find(fields[i], true)[0].Text = fields[i + 1];
+                d.AcceptButton.PerformClick();
+            });
+        }
+
+        public static readonly Step Cancel = On(d => d.CancelButton.PerformClick());
+
+        /// <summary>
+        /// Closes a message box (Mono's MessageBoxForm), adding its text to shown.
+        /// </summary>
+        public static Step Box(List<string> shown)
+        {
+            return new Step { Ready = f => f.GetType().Name == "MessageBoxForm", Act = f => { shown.Add((string)Get(f, "msgbox_text")); f.Close(); } };
+        }
+
+        public static object Get(object o, string field)
+        {
+            return o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -121,6 +122,105 @@ namespace OBVANIA.Net.Tester.Tests
             editor.LoadFile("TestScript");
             Assert.Equal(shape, Shape(tree.Nodes[0]));
             Assert.Contains("Loop[Wait for 5 milliseconds.[]]", shape);
+            main.Close();
+        }
+
+        [Fact]
+        public void FailedOpenKeepsTheSuiteAndExplorerDeleteRefusesAnOpenScript()
+        {
+            MainForm main = Fixtures.StartMainWindow();
+            string file = NewSuiteFile();
+            main.NewTestSuite(file);
+            List<string> shown = new List<string>();
+
+            Modal.Play(() => Assert.False(main.OpenTestSuite(file + ".missing")), Modal.Box(shown));
+            Assert.Equal("New", ExplorerTree(main).Nodes[0].Text);
+
+            TestScriptEditor editor = main.OpenTestScript("TestScript");
+            ToolStripMenuItem delete = (ToolStripMenuItem)Modal.Get(main.testSuiteExplorer, "removeToolStripMenuItem");
+            ExplorerTree(main).SelectedNode = Fixtures.FindNode(ExplorerTree(main).Nodes, "TestScript");
+            Modal.Play(delete.PerformClick, Modal.Box(shown));
+            Assert.Equal(new[] { "Test suite file not exist", "Close the file before removing" }, shown);
+            ((Form)editor.Parent).Close();
+            delete.PerformClick();
+            Fixtures.Pump();
+            Assert.Null(Fixtures.FindNode(ExplorerTree(main).Nodes, "TestScript"));
+
+            string report = Path.Combine(Path.GetDirectoryName(file), main.testsuitemanager.ReturnReportFileName("r1"));
+            main.testsuitemanager.CreateReport("r1");
+            Fixtures.Pump();
+            ExplorerTree(main).SelectedNode = Fixtures.FindNode(ExplorerTree(main).Nodes, "r1");
+            ((ToolStripMenuItem)Modal.Get(main.testSuiteExplorer, "removeToolStripMenuItem1")).PerformClick();
+            Fixtures.Pump();
+            Assert.Null(Fixtures.FindNode(ExplorerTree(main).Nodes, "r1"));
+            Assert.Empty(main.testsuitemanager.ReturnReportsCollection());
+            main.Close();
+        }
+
+        [Fact]
+        public void ApplicationUnderTestIsEditedFromTheExplorerAndExecuteSaysWhatIsMissing()
+        {
+            MainForm main = Fixtures.StartMainWindow();
+            main.NewTestSuite(NewSuiteFile());
+            List<string> shown = new List<string>();
+            Modal.Play(() => Fixtures.DoubleClick(Fixtures.FindNode(ExplorerTree(main).Nodes, "Application Under Test")),
+                Modal.Ok("application", "/bin/true", "timeout", "2"));
+            Assert.Equal("/bin/true", main.testsuitemanager.ReturnAUTConfig().Application);
+
+            main.OpenTestScript("TestScript");
+            Modal.Play(() => Fixtures.Click(main, "Test", "Execute Current Step"), Modal.Box(shown));
+            Modal.Play(() => Fixtures.Click(main, "Test", "Execute From Top"), Modal.Box(shown));
+
+            Assert.Equal(new[] { "Select a step to execute.", "The application under test showed no window within 2 seconds." }, shown);
+            Assert.Empty(main.testsuitemanager.ReturnReportsCollection());
+            Assert.True(Fixtures.MenuItem(main, "Test", "Record").Enabled);
+            main.Close();
+        }
+
+        [Fact]
+        public void RunEndOpensItsReportAndTheExplorerOpensReportsAndGUIMaps()
+        {
+            MainForm main = Fixtures.StartMainWindow();
+            main.NewTestSuite(NewSuiteFile());
+            AutForm aut = new AutForm();
+            ReplayTests.WriteScript(main.testsuitemanager, aut, ReplayTests.Action(2, "Invoke", ""));
+            TestScriptEditor editor = main.OpenTestScript("TestScript");
+            editor.DelayPeriod = 0;
+            editor.GetReadyToExecute(0);
+            editor.StartExecuting(aut.Handle);
+            Fixtures.PumpUntil(() => Panel(main).Documents.OfType<ReportView>().Any());
+            Fixtures.PumpUntil(() => Fixtures.FindNode(ExplorerTree(main).Nodes, editor.TestResultName) != null);
+            Assert.Equal(1, aut.Clicks);
+
+            Fixtures.DoubleClick(Fixtures.FindNode(ExplorerTree(main).Nodes, editor.TestResultName));
+            Fixtures.DoubleClick(Fixtures.FindNode(ExplorerTree(main).Nodes, "GUIMap"));
+
+            Assert.Equal(2, Panel(main).Documents.OfType<ReportView>().Count());
+            Assert.Equal("GUIMap", Panel(main).Documents.OfType<GUIMapView>().Single().TabText);
+            aut.Close();
+            main.Close();
+        }
+
+        [Fact]
+        public void RecordingCommandsFollowTheRecorder()
+        {
+            MainForm main = Fixtures.StartMainWindow();
+            main.NewTestSuite(NewSuiteFile());
+            AutForm aut = new AutForm();
+            TestScriptEditor editor = main.OpenTestScript("TestScript");
+            ToolStripMenuItem record = Fixtures.MenuItem(main, "Test", "Record");
+            ToolStripMenuItem stop = Fixtures.MenuItem(main, "Test", "Stop");
+
+            editor.StartRecording(aut.Handle);
+            Fixtures.PumpUntil(() => stop.Enabled);
+            Assert.False(record.Enabled);
+            Assert.False(Fixtures.MenuItem(main, "Edit", "Insert Step").OwnerItem.Enabled);
+            Fixtures.Click(main, "Test", "Pause Recording");
+            Assert.False(editor.LogEvent);
+            Fixtures.Click(main, "Test", "Stop");
+            Fixtures.PumpUntil(() => record.Enabled);
+            Assert.False(stop.Enabled);
+            aut.Close();
             main.Close();
         }
     }

@@ -10,7 +10,7 @@ namespace OBVANIA.Net.Tester.Tests
         /// Records the form and its three controls in the suite's GUI map as the recorder does, and
         /// writes the script; returns the IDs of the window, textbox, button and checkbox.
         /// </summary>
-        static int[] WriteScript(TestSuiteManager manager, AutForm aut, string actions)
+        internal static int[] WriteScript(TestSuiteManager manager, AutForm aut, string actions)
         {
             UIElements map = new UIElements(manager.ReturnGUIMapFileName("GUIMap"));
             AutomationElement window = AutomationElement.FromHandle(aut.Handle);
@@ -27,7 +27,7 @@ namespace OBVANIA.Net.Tester.Tests
             return ids;
         }
 
-        static string Action(int element, string operation, string value, string children = "")
+        internal static string Action(int element, string operation, string value, string children = "")
         {
             return "<Action UIWindowID=\"{0}\" UIElementID=\"{" + element + "}\" Operation=\"" + operation + "\" Value=\"" + value + "\">" + children + "</Action>";
         }
