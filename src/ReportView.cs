@@ -66,7 +66,7 @@ namespace OBVANIA.Net.Tester
             this.caseList.View = View.Details;
             this.caseList.FullRowSelect = true;
             this.caseList.Columns.Add("ID", 40);
-            this.caseList.Columns.Add("Case", 160);
+            this.caseList.Columns.Add("Case", 320);
             this.caseList.Columns.Add("Result", 70);
             this.caseList.Columns.Add("Time", 140);
             this.caseList.Columns.Add("Comment", 240);

@@ -167,8 +167,10 @@ namespace OBVANIA.Net.Tester
 
         private void ContextMenuRenameRemove_Opening(object sender, CancelEventArgs e)
         {
-            // Only scripts can be copied.
-            copyToolStripMenuItem.Visible = treeView.SelectedNode is TestScriptNode;
+            // Only scripts can be copied. The menu can open before the right click selects the
+            // node under the mouse.
+            TreeNode node = treeView.GetNodeAt(treeView.PointToClient(Cursor.Position)) ?? treeView.SelectedNode;
+            copyToolStripMenuItem.Visible = node is TestScriptNode;
         }
 
         private void removeToolStripMenuItem_Click(object sender, EventArgs e)

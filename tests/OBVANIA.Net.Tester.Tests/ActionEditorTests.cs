@@ -1,5 +1,4 @@
 using System;
-using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -11,52 +10,25 @@ namespace OBVANIA.Net.Tester.Tests
     /// Drives the action editor the way a user does: a suite with a GUI map of one window, a
     /// button and a checkbox; a step inserted into the script; choices made and Apply clicked.
     /// </summary>
-    public class ActionEditorTests : IDisposable
+    public class ActionEditorTests
     {
-        readonly string dir = Path.Combine(Path.GetTempPath(), "actioneditor-" + Guid.NewGuid().ToString("N"));
-        readonly Form form = new Form();
-        readonly TestScriptEditor editor = new TestScriptEditor();
+        readonly TestScriptEditor editor;
         readonly TreeView tree;
         readonly ActionEditor actionEditor;
         readonly ComboBox window, element, operation;
 
         public ActionEditorTests()
         {
-            Directory.CreateDirectory(dir);
-            TestSuiteManager suite = new TestSuiteManager();
-            Assert.NotEqual("", suite.CreateTestSuite(Path.Combine(dir, "Suite.testsuite")));
-            File.WriteAllText(suite.ReturnGUIMapFileName("GUIMap"),
-                "<guimap TotalElement=\"3\">" + Element(1, 1, "Window", "Main", "", "")
-                + Element(2, 1, "Button", "OK", "InnerText=\"\"", "</Element>")
-                + Element(3, 1, "CheckBox", "Remember", "InnerText=\"\"", "</Element>") + "</Element></guimap>");
-            editor.testsuitemanager = suite;
-            editor.IconList = new ImageList();
-            for (int i = 0; i < 41; i++)
-                editor.IconList.Images.Add(new Bitmap(16, 16));
-            editor.Dock = DockStyle.Fill;
-            form.Controls.Add(editor);
-            form.Show();
-            editor.LoadFile("TestScript");
+            TestSuiteManager suite = Fixtures.NewSuite();
+            File.WriteAllText(suite.ReturnGUIMapFileName("GUIMap"), "<guimap TotalElement='3'>" + Fixtures.Element(1, 1, "Window", "Main",
+                Fixtures.Element(2, 1, "Button", "OK", null) + Fixtures.Element(3, 1, "CheckBox", "Remember", null)) + "</guimap>");
+            editor = Fixtures.NewEditor(suite);
             tree = (TreeView)editor.Controls[0];
             actionEditor = tree.Controls.OfType<ActionEditor>().Single();
             ComboBox[] combos = actionEditor.Controls.OfType<ComboBox>().ToArray();
             window = combos[0];
             element = combos[1];
             operation = combos[2];
-        }
-
-        static string Element(int id, int windowId, string type, string name, string extra, string end)
-        {
-            return "<Element ID=\"" + id + "\" WindowID=\"" + windowId + "\" ClassName=\"\" ControlType=\"ControlType." + type
-                + "\" Culture=\"\" AutomationId=\"a" + id + "\" LocalizedControlType=\"" + type.ToLower() + "\" Name=\"" + name
-                + "\" IsPassword=\"False\" IsControlElement=\"True\" IsContentElement=\"True\" AccessKey=\"\" AcceleratorKey=\"\""
-                + " HelpText=\"\" BoundingRectangle=\"0,0,10,10\" " + extra + ">" + end;
-        }
-
-        public void Dispose()
-        {
-            form.Dispose();
-            Directory.Delete(dir, true);
         }
 
         static string[] Items(ComboBox comboBox)

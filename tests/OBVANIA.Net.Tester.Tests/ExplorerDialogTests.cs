@@ -13,14 +13,13 @@ namespace OBVANIA.Net.Tester.Tests
     /// </summary>
     public class ExplorerDialogTests : IDisposable
     {
-        private readonly string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+        private readonly string dir = Fixtures.NewFolder();
         private readonly string path;
         private readonly TestSuiteManager manager = new TestSuiteManager();
         private readonly List<string> shown = new List<string>(); //Texts of the message boxes closed by Modal.Box(shown)
 
         public ExplorerDialogTests()
         {
-            Directory.CreateDirectory(dir);
             path = Path.Combine(dir, "Suite.testsuite");
             Assert.Equal(path, manager.CreateTestSuite(path));
         }

@@ -21,13 +21,29 @@ namespace OBVANIA.Net.Tester.Tests
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "obvania-config-" + Guid.NewGuid().ToString("N")));
         }
 
-        public static TestSuiteManager NewSuite()
+        public static string NewFolder()
         {
             string folder = Path.Combine(Path.GetTempPath(), "obvania-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        public static TestSuiteManager NewSuite()
+        {
             TestSuiteManager manager = new TestSuiteManager();
-            Assert(manager.CreateTestSuite(Path.Combine(folder, "Suite.testsuite")) != string.Empty, manager.LastError);
+            Assert(manager.CreateTestSuite(Path.Combine(NewFolder(), "Suite.testsuite")) != string.Empty, manager.LastError);
             return manager;
+        }
+
+        /// <summary>
+        /// One GUI map entry as UIElements writes it: a window holding its children's entries, or a
+        /// control when children is null.
+        /// </summary>
+        public static string Element(int id, int windowId, string type, string name, string children)
+        {
+            return string.Format("<Element ID='{0}' WindowID='{1}' ClassName='C{0}' ControlType='ControlType.{2}' Culture='' AutomationId='a{0}' " +
+                "LocalizedControlType='{2}' Name='{3}' IsPassword='False' IsControlElement='True' IsContentElement='True' AccessKey='' " +
+                "AcceleratorKey='' HelpText='' BoundingRectangle='0,0,100,20'{4}</Element>", id, windowId, type, name, children == null ? " InnerText=''>" : ">" + children);
         }
 
         public static ImageList IconList()

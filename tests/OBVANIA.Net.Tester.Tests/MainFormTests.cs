@@ -21,7 +21,7 @@ namespace OBVANIA.Net.Tester.Tests
 
         static string NewSuiteFile()
         {
-            return Path.Combine(Path.GetDirectoryName(Fixtures.NewSuite().ReturnTestScriptFileName("TestScript")), "..", "New.testsuite");
+            return Path.Combine(Fixtures.NewFolder(), "New.testsuite");
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Windows.Automation;
 using System.Xml;
 using Xunit;
@@ -76,9 +77,11 @@ namespace OBVANIA.Net.Tester.Tests
         {
             TestSuiteManager manager = Fixtures.NewSuite();
             AutForm aut = new AutForm();
+            string screenshot = Path.Combine(Fixtures.NewFolder(), "desktop.png");
             int[] ids = WriteScript(manager, aut,
                 Action(2, "CheckName", "Stop", "<True>" + Action(3, "Toggle", "Off") + "</True><False>" + Action(3, "Toggle", "On") + "</False>")
                 + "<Action UIWindowID=\"0\" UIElementID=\"0\" Operation=\"Loop\" Value=\"3\"><Loop>" + Action(2, "Invoke", "") + "</Loop></Action>"
+                + "<Action UIWindowID=\"0\" UIElementID=\"0\" Operation=\"SaveScreenshot\" Value=\"" + screenshot + "\" />"
                 + Action(1, "SetValue", "gone"));
             // The last step's element leaves the GUI map.
             UIElements map = new UIElements(manager.ReturnGUIMapFileName("GUIMap"));
@@ -93,8 +96,10 @@ namespace OBVANIA.Net.Tester.Tests
             Assert.Contains("Go", ((XmlElement)cases[0]).GetAttribute("Comment"));
             Assert.Equal("Passed", ((XmlElement)cases[1]).GetAttribute("Result"));
             Assert.Equal(3, aut.Clicks);
-            Assert.Equal(6, cases.Count);
-            XmlElement missing = (XmlElement)cases[5];
+            Assert.Equal(7, cases.Count);
+            Assert.Equal("Passed", ((XmlElement)cases[5]).GetAttribute("Result"));
+            Assert.True(new FileInfo(screenshot).Length > 0);
+            XmlElement missing = (XmlElement)cases[6];
             Assert.Equal("", aut.textBox.Text);
             Assert.Equal("Failed", missing.GetAttribute("Result"));
             Assert.NotEqual("", missing.GetAttribute("Comment"));
