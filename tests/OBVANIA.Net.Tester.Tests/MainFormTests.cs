@@ -100,19 +100,24 @@ namespace OBVANIA.Net.Tester.Tests
             main.NewTestSuite(NewSuiteFile());
             File.WriteAllText(main.testsuitemanager.ReturnTestScriptFileName("TestScript"), "<testscript ElementFile=\"GUIMap\">"
                 + "<Action UIWindowID=\"0\" UIElementID=\"0\" Operation=\"Loop\" Value=\"2\"><Loop>"
-                + "<Action UIWindowID=\"0\" UIElementID=\"0\" Operation=\"Delay\" Value=\"5\" /></Loop></Action></testscript>");
+                + "<Action UIWindowID=\"0\" UIElementID=\"0\" Operation=\"Delay\" Value=\"5\" /></Loop></Action>"
+                + "<Action UIWindowID=\"0\" UIElementID=\"0\" Operation=\"CheckName\" Value=\"x\"><True>"
+                + "<Action UIWindowID=\"0\" UIElementID=\"0\" Operation=\"Pause\" Value=\"\" /></True><False /></Action></testscript>");
             TestScriptEditor editor = main.OpenTestScript("TestScript");
             TreeView tree = (TreeView)editor.Controls[0];
 
             Fixtures.Click(main, "Edit", "Insert Step");
-            Assert.Equal("Wait for 0 milliseconds.", tree.SelectedNode.Text);
-            Assert.Equal(1, tree.SelectedNode.Index);
+            TreeNode inserted = tree.SelectedNode;
+            Assert.Equal("Wait for 0 milliseconds.", inserted.Text);
+            Assert.Equal(2, inserted.Index);
             Fixtures.Click(main, "Edit", "Move Up");
-            Assert.Equal(0, tree.SelectedNode.Index);
-            Fixtures.Click(main, "Edit", "Insert Step");
-            Fixtures.Click(main, "Edit", "Remove Step");
-            Fixtures.Click(main, "Edit", "Move Down");
             Assert.Equal(1, tree.SelectedNode.Index);
+            Fixtures.Click(main, "Edit", "Move Down");
+            Assert.Equal(2, tree.SelectedNode.Index);
+            Fixtures.Click(main, "Edit", "Insert Step");
+            Assert.Equal(2, tree.SelectedNode.Index);
+            Fixtures.Click(main, "Edit", "Remove Step");
+            Assert.Equal(3, tree.Nodes[0].Nodes.Count);
             Assert.True(editor.ShowActionEditor);
             Fixtures.Click(main, "Edit", "Action Editor");
             Assert.False(editor.ShowActionEditor);
@@ -122,6 +127,7 @@ namespace OBVANIA.Net.Tester.Tests
             editor.LoadFile("TestScript");
             Assert.Equal(shape, Shape(tree.Nodes[0]));
             Assert.Contains("Loop[Wait for 5 milliseconds.[]]", shape);
+            Assert.Contains("True[Pause execution and wait from user interaction.[]],False[]", shape);
             main.Close();
         }
 
