@@ -225,7 +225,10 @@ namespace OBVANIA.Net.Tester
 			if (treeView.SelectedNode.GetType()!=typeof(ActionNode))
 				return;
 			ActionNode act1 =(ActionNode) treeView.SelectedNode;
+			// The selection moves to a neighbour, else the parent, as the Windows control does.
+			TreeNode next = act1.NextNode ?? act1.PrevNode ?? act1.Parent;
 			act1.Remove();
+			treeView.SelectedNode = next;
 		}
 		public void NodeInsert()
 		{

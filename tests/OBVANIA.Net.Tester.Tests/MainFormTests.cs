@@ -113,11 +113,20 @@ namespace OBVANIA.Net.Tester.Tests
             Fixtures.Click(main, "Edit", "Move Up");
             Assert.Equal(1, tree.SelectedNode.Index);
             Fixtures.Click(main, "Edit", "Move Down");
-            Assert.Equal(2, tree.SelectedNode.Index);
+            TreeNode moved = tree.SelectedNode;
+            Assert.Equal(2, moved.Index);
             Fixtures.Click(main, "Edit", "Insert Step");
             Assert.Equal(2, tree.SelectedNode.Index);
             Fixtures.Click(main, "Edit", "Remove Step");
             Assert.Equal(3, tree.Nodes[0].Nodes.Count);
+            // The selection moves to the next step, else the previous one, as on Windows.
+            Assert.Same(moved, tree.SelectedNode);
+            Fixtures.Click(main, "Edit", "Insert Step");
+            Assert.Equal(2, tree.SelectedNode.Index);
+            Fixtures.Click(main, "Edit", "Remove Step");
+            Fixtures.Click(main, "Edit", "Remove Step");
+            Assert.Same(tree.Nodes[0].Nodes[1], tree.SelectedNode);
+            Assert.Equal(2, tree.Nodes[0].Nodes.Count);
             Assert.True(editor.ShowActionEditor);
             Fixtures.Click(main, "Edit", "Action Editor");
             Assert.False(editor.ShowActionEditor);
