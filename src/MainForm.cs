@@ -34,6 +34,7 @@ namespace OBVANIA.Net.Tester
         private ToolStripMenuItem recordMenuItem;
         private ToolStripMenuItem pauseRecordingMenuItem;
         private ToolStripMenuItem stopMenuItem;
+        private TestScriptEditor recordingEditor;
 
         public MainForm()
         {
@@ -262,6 +263,7 @@ namespace OBVANIA.Net.Tester
 
         private void editor_RecorderStarted(object sender, EventArgs e)
         {
+            recordingEditor = (TestScriptEditor)sender;
             SetCommands(false, true);
         }
 
@@ -300,8 +302,8 @@ namespace OBVANIA.Net.Tester
 
         private void pauseRecordingMenuItem_Click(object sender, EventArgs e)
         {
-            ActiveEditor.LogEvent = !ActiveEditor.LogEvent;
-            pauseRecordingMenuItem.Checked = !ActiveEditor.LogEvent;
+            recordingEditor.LogEvent = !recordingEditor.LogEvent;
+            pauseRecordingMenuItem.Checked = !recordingEditor.LogEvent;
         }
 
         /// <summary>
@@ -354,7 +356,7 @@ namespace OBVANIA.Net.Tester
             testMenu.DropDownItems.Add(new ToolStripSeparator());
             recordMenuItem = AddCommand(testMenu, "&Record", delegate { Record(); });
             pauseRecordingMenuItem = AddCommand(testMenu, "&Pause Recording", pauseRecordingMenuItem_Click);
-            stopMenuItem = AddEditorCommand(testMenu, "&Stop", editor => editor.UnSubscribeEvents());
+            stopMenuItem = AddCommand(testMenu, "&Stop", delegate { recordingEditor.UnSubscribeEvents(); });
             menuStrip.Items.AddRange(new ToolStripItem[] { fileMenu, editMenu, viewMenu, testMenu });
             SetCommands(true, false);
             dockPanel.Dock = DockStyle.Fill;

@@ -230,6 +230,9 @@ namespace OBVANIA.Net.Tester.Tests
             Fixtures.PumpUntil(() => stop.Enabled);
             Assert.False(record.Enabled);
             Assert.False(Fixtures.MenuItem(main, "Edit", "Insert Step").OwnerItem.Enabled);
+            // Pause and Stop act on the recording script, whichever document is active.
+            Fixtures.Click(main, "View", "Start Page");
+            Assert.Null(main.ActiveEditor);
             Fixtures.Click(main, "Test", "Pause Recording");
             Assert.False(editor.LogEvent);
             Fixtures.Click(main, "Test", "Stop");
