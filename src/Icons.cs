@@ -2,7 +2,8 @@ namespace OBVANIA.Net.Tester
 {
     /// <summary>
     /// Indexes in the IconList that the main window shares with the explorer and the script
-    /// editors. The numbers are fixed by UIElementNode and the explorer's nodes, which use 32 to 40.
+    /// editors. The numbers are fixed by UIElementNode, the explorer's nodes, which use 33 to 37,
+    /// and the script editor's DummyNode, TrueNode, FalseNode and LoopNode (32, 38, 39, 40).
     /// </summary>
     public enum Icons
     {

@@ -5,9 +5,8 @@ using System.Windows.Forms;
 namespace OBVANIA.Net.Tester
 {
     /// <summary>
-    /// Base of the explorer's name dialogs: a name box with OK and Cancel. OK refuses an empty
-    /// name, and otherwise closes only when Apply succeeds; on failure it shows the manager's
-    /// LastError and stays open.
+    /// Base of the explorer's name dialogs: a name box with OK and Cancel. OK closes only when
+    /// Apply succeeds; on failure it shows the manager's LastError and stays open.
     /// </summary>
     public abstract class TestSuiteExplorerDialog : Form
     {
@@ -60,11 +59,7 @@ namespace OBVANIA.Net.Tester
         private void ok_Click(object sender, EventArgs e)
         {
             string name = nameBox.Text.Trim();
-            if (name.Length == 0)
-            {
-                MessageBox.Show(this, "Please enter a name.", Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-            }
-            else if (!Apply(name))
+            if (!Apply(name))
             {
                 MessageBox.Show(this, testsuitemanager.LastError, Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }

@@ -26,19 +26,16 @@ namespace System.Windows.Automation
     public sealed class AutomationPropertyChangedEventArgs : AutomationEventArgs
     {
         readonly AutomationProperty property;
-        readonly object oldValue;
         readonly object newValue;
 
         public AutomationPropertyChangedEventArgs(AutomationProperty property, object oldValue, object newValue)
             : base(AutomationElement.AutomationPropertyChangedEvent)
         {
             this.property = property;
-            this.oldValue = oldValue;
             this.newValue = newValue;
         }
 
         public AutomationProperty Property { get { return property; } }
-        public object OldValue { get { return oldValue; } }
         public object NewValue { get { return newValue; } }
     }
 

@@ -339,7 +339,7 @@ namespace System.Windows.Automation
         }
     }
 
-    public class AutomationElementCollection : ICollection
+    public class AutomationElementCollection : IEnumerable
     {
         readonly List<AutomationElement> elements;
 
@@ -348,11 +348,6 @@ namespace System.Windows.Automation
             this.elements = elements;
         }
 
-        public AutomationElement this[int index] { get { return elements[index]; } }
-        public int Count { get { return elements.Count; } }
-        public object SyncRoot { get { return this; } }
-        public bool IsSynchronized { get { return false; } }
-        public void CopyTo(Array array, int index) { ((ICollection)elements).CopyTo(array, index); }
         public IEnumerator GetEnumerator() { return elements.GetEnumerator(); }
     }
 
@@ -387,21 +382,6 @@ namespace System.Windows.Automation
         internal override bool Matches(AutomationElement element)
         {
             return Equals(element.GetPropertyValue(property), value);
-        }
-    }
-
-    public class AndCondition : Condition
-    {
-        readonly Condition[] conditions;
-
-        public AndCondition(params Condition[] conditions)
-        {
-            this.conditions = conditions;
-        }
-
-        internal override bool Matches(AutomationElement element)
-        {
-            return Array.TrueForAll(conditions, c => c.Matches(element));
         }
     }
 

@@ -1,29 +1,18 @@
 // Stand-in for UI Automation (UIAutomationClient, UIAutomationTypes), which neither Mono nor NuGet
 // serves. It mirrors the member shapes of the real assemblies that OBVANIA.Net.Tester calls and
 // serves the Windows Forms windows of its own process. Identifiers, control types and enums.
-using System.Threading;
-
 namespace System.Windows.Automation
 {
-    public class AutomationIdentifier : IComparable
+    public class AutomationIdentifier
     {
-        static int lastId;
-        readonly int id;
         readonly string programmaticName;
 
         internal AutomationIdentifier(string programmaticName)
         {
-            id = Interlocked.Increment(ref lastId);
             this.programmaticName = programmaticName;
         }
 
-        public int Id { get { return id; } }
         public string ProgrammaticName { get { return programmaticName; } }
-
-        public int CompareTo(object obj)
-        {
-            return id - ((AutomationIdentifier)obj).id;
-        }
     }
 
     public class AutomationProperty : AutomationIdentifier
@@ -82,9 +71,7 @@ namespace System.Windows.Automation
         Element = 1,
         Children = 2,
         Descendants = 4,
-        Subtree = 7,
-        Parent = 8,
-        Ancestors = 16
+        Subtree = 7
     }
 
     public enum ToggleState { Off, On, Indeterminate }
@@ -93,8 +80,6 @@ namespace System.Windows.Automation
 
     public static class AutomationElementIdentifiers
     {
-        public static readonly AutomationProperty AcceleratorKeyProperty = new AutomationProperty("AutomationElementIdentifiers.AcceleratorKeyProperty");
-        public static readonly AutomationProperty AccessKeyProperty = new AutomationProperty("AutomationElementIdentifiers.AccessKeyProperty");
         public static readonly AutomationProperty AutomationIdProperty = new AutomationProperty("AutomationElementIdentifiers.AutomationIdProperty");
         public static readonly AutomationProperty BoundingRectangleProperty = new AutomationProperty("AutomationElementIdentifiers.BoundingRectangleProperty");
         public static readonly AutomationProperty ClassNameProperty = new AutomationProperty("AutomationElementIdentifiers.ClassNameProperty");

@@ -70,7 +70,7 @@ namespace OBVANIA.Net.Tester.Tests
         [InlineData("New")]
         [InlineData("Rename")]
         [InlineData("Copy")]
-        public void NameDialogRefusesEmptyAndTakenNamesAndStaysOpen(string kind)
+        public void NameDialogRefusesATakenNameAndStaysOpen(string kind)
         {
             manager.CreateTestScript("Other");
             TestSuiteExplorerDialog dialog = kind == "New" ? new TestSuiteExplorerNewDialog() : kind == "Rename"
@@ -81,11 +81,10 @@ namespace OBVANIA.Net.Tester.Tests
             string before = File.ReadAllText(path);
 
             Modal.Play(() => dialog.ShowDialog(),
-                Modal.Ok("nameBox", "  "), Modal.Box(shown),
                 Modal.Ok("nameBox", kind == "New" ? "TestScript" : "Other"), Modal.Box(shown),
                 Modal.Cancel);
 
-            Assert.Equal(new[] { "Please enter a name.", manager.LastError }, shown);
+            Assert.Equal(new[] { manager.LastError }, shown);
             Assert.EndsWith("exist.", manager.LastError); //refused for the taken name
             Assert.Equal(before, File.ReadAllText(path));
         }
