@@ -308,10 +308,11 @@ namespace OBVANIA.Net.Tester
 				// Pull the Action Node that was passed to us.
 				actionNode = (ActionNode)e.Data.GetData(typeof(ActionNode).ToString());
 
-				// A node cannot be dropped onto itself or onto one of its own direct children,
-				// such as its True, False or Loop node.
-				if ((dropNode.Parent == actionNode || dropNode == actionNode))
-					return;
+				// A node cannot be dropped onto itself or anywhere inside its own True, False or
+				// Loop node.
+				for (TreeNode owner = dropNode; owner != null; owner = owner.Parent)
+					if (owner == actionNode)
+						return;
 
 				//insert the action into new position
 				tempNode = (ActionNode) actionNode.Clone();
@@ -2091,9 +2092,9 @@ namespace OBVANIA.Net.Tester
 
 		private void EventExecuteThread()
 		{		
-			// The report name is built from the current time with a 12-hour hour and unpadded hour
-			// and minute.
-			TestResultName = System.DateTime.Now.ToString("yyyy_MM_dd_h_m_ss");
+			// The report name is built from the current 24-hour time with unpadded hour and minute,
+			// down to the millisecond, so a script run by RunScript gets a report of its own.
+			TestResultName = System.DateTime.Now.ToString("yyyy_MM_dd_H_m_ss_fff");
 			testResult = new TestResult(testsuitemanager.CreateReport(TestResultName));
 			testResult.WriteInitialDetails(TestScriptName);
 			// The three cases follow GetReadyToExecute: all children of a container, a single
@@ -2311,6 +2312,7 @@ namespace OBVANIA.Net.Tester
                             testscrpteditor.testsuitemanager = testsuitemanager;
                             testscrpteditor.IconList = this.IconList;
                             testscrpteditor.LoadFile(testscriptfilename);
+                            testscrpteditor.GetReadyToExecute(EXECUTEFROMTOP);
                             testscrpteditor.StartExecuting(WindowHandle);
                         }
                         // Passes as soon as loading and starting throw nothing, whatever the
@@ -2342,14 +2344,22 @@ namespace OBVANIA.Net.Tester
 					result = uiElement.SetWindowVisualState("Minimize");
 				}
 				else if (actionNode.Operation == "Move"){
-					// Move values are "X,Y" as recorded.
-					System.Windows.Point p =  System.Windows.Point.Parse(actionNode.Value);
-					result = uiElement.MoveWindow(p.X,p.Y);
+					// Move values are "X,Y" as recorded. A value that cannot be parsed fails the step.
+					try{
+						System.Windows.Point p =  System.Windows.Point.Parse(actionNode.Value);
+						result = uiElement.MoveWindow(p.X,p.Y);
+					}catch(Exception){
+						result = false;
+					}
 				}
 				else if (actionNode.Operation == "Resize"){
 					// Resize values are "Width,Height", read through Point's X and Y.
-					System.Windows.Point p =  System.Windows.Point.Parse(actionNode.Value);
-					result = uiElement.ResizeWindow(p.X,p.Y);
+					try{
+						System.Windows.Point p =  System.Windows.Point.Parse(actionNode.Value);
+						result = uiElement.ResizeWindow(p.X,p.Y);
+					}catch(Exception){
+						result = false;
+					}
 				}
 				else if (actionNode.Operation == "Invoke"){
 					result = uiElement.Invoke();
@@ -2389,10 +2399,18 @@ namespace OBVANIA.Net.Tester
 				}
 				else if (actionNode.Operation == "ScrollVertical"){
 					// ScrollVertical uses the second argument and ScrollHorizontal the first.
-					result = uiElement.Scroll(0, double.Parse(actionNode.Value));
+					try{
+						result = uiElement.Scroll(0, double.Parse(actionNode.Value));
+					}catch(Exception){
+						result = false;
+					}
 				}
 				else if (actionNode.Operation == "ScrollHorizontal"){
-					result = uiElement.Scroll(double.Parse(actionNode.Value), 0);
+					try{
+						result = uiElement.Scroll(double.Parse(actionNode.Value), 0);
+					}catch(Exception){
+						result = false;
+					}
 				}
 				else if (actionNode.Operation == "SelectText"){
 					result = uiElement.SelectText(actionNode.Value);

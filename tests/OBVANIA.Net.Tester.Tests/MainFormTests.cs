@@ -137,6 +137,12 @@ namespace OBVANIA.Net.Tester.Tests
             Assert.Equal(shape, Shape(tree.Nodes[0]));
             Assert.Contains("Loop[Wait for 5 milliseconds.[]]", shape);
             Assert.Contains("True[Pause execution and wait from user interaction.[]],False[]", shape);
+            // A check dropped onto a step of its own True branch stays as it was.
+            TreeNode check = tree.Nodes[0].LastNode, inner = check.FirstNode.FirstNode;
+            System.Drawing.Point drop = tree.PointToScreen(new System.Drawing.Point(inner.Bounds.X + 5, inner.Bounds.Y + inner.Bounds.Height / 2));
+            typeof(Control).GetMethod("OnDragDrop", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(tree, new object[] { new DragEventArgs(new DataObject(check), 0, drop.X, drop.Y, DragDropEffects.Move, DragDropEffects.Move) });
+            Assert.Equal(shape, Shape(tree.Nodes[0]));
             main.Close();
         }
 

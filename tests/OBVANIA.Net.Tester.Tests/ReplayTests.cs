@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Windows.Automation;
 using System.Xml;
 using Xunit;
@@ -69,6 +70,9 @@ namespace OBVANIA.Net.Tester.Tests
                 Assert.Equal("Passed", testCase.GetAttribute("Result"));
             Assert.Equal("Set value\"hello\" in textbox \"\" from the \"Application\" window.", ((XmlElement)cases[0]).GetAttribute("Case"));
             Assert.NotEqual("", report.SelectSingleNode("/TestResult/Environment/RAM").InnerText);
+            // A second run, within the same second, gets a report of its own.
+            Replay(manager, aut);
+            Assert.Equal(2, manager.ReturnReportsCollection().Cast<string>().Select(manager.ReturnReportFileName).Distinct().Count());
             aut.Close();
         }
 
@@ -82,7 +86,7 @@ namespace OBVANIA.Net.Tester.Tests
                 Action(2, "CheckName", "Stop", "<True>" + Action(3, "Toggle", "Off") + "</True><False>" + Action(3, "Toggle", "On") + "</False>")
                 + "<Action UIWindowID=\"0\" UIElementID=\"0\" Operation=\"Loop\" Value=\"3\"><Loop>" + Action(2, "Invoke", "") + "</Loop></Action>"
                 + "<Action UIWindowID=\"0\" UIElementID=\"0\" Operation=\"SaveScreenshot\" Value=\"" + screenshot + "\" />"
-                + Action(1, "SetValue", "gone"));
+                + Action(0, "Move", "abc") + Action(1, "SetValue", "gone"));
             // The last step's element leaves the GUI map.
             UIElements map = new UIElements(manager.ReturnGUIMapFileName("GUIMap"));
             map.RemoveUIElement(ids[0], ids[1]);
@@ -96,10 +100,11 @@ namespace OBVANIA.Net.Tester.Tests
             Assert.Contains("Go", ((XmlElement)cases[0]).GetAttribute("Comment"));
             Assert.Equal("Passed", ((XmlElement)cases[1]).GetAttribute("Result"));
             Assert.Equal(3, aut.Clicks);
-            Assert.Equal(7, cases.Count);
+            Assert.Equal(8, cases.Count);
             Assert.Equal("Passed", ((XmlElement)cases[5]).GetAttribute("Result"));
             Assert.True(new FileInfo(screenshot).Length > 0);
-            XmlElement missing = (XmlElement)cases[6];
+            Assert.Equal("Failed", ((XmlElement)cases[6]).GetAttribute("Result")); //a Move value that is no point
+            XmlElement missing = (XmlElement)cases[7];
             Assert.Equal("", aut.textBox.Text);
             Assert.Equal("Failed", missing.GetAttribute("Result"));
             Assert.NotEqual("", missing.GetAttribute("Comment"));
