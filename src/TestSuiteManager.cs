@@ -318,11 +318,9 @@ namespace OBVANIA.Net.Tester
 			// CreateSubdirectory succeeds when the directory already exists, so this call is safe
 			// to repeat.
 			string scriptdirectoryname = rootdirectory.CreateSubdirectory("testscripts").FullName;
-			// File names are stamped to the second with a 12-hour "h" and no AM/PM. For example,
-			// 2:05:09 PM and 2:05:09 AM on the same day both give "2024_03_01_2_5_09". Two
-			// creations within one second produce the same name, and saving the template then
-			// overwrites the earlier file.
-			string scriptfilename = Path.Combine(scriptdirectoryname,DateTime.Now.ToString("yyyy_MM_dd_h_m_ss") + ".testscript");
+			// File names are stamped with the 24-hour time down to the tick, so scripts created in
+			// the same second, or twelve hours apart, get files of their own.
+			string scriptfilename = Path.Combine(scriptdirectoryname,DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss_fffffff") + ".testscript");
 			//create file
 			Assembly asm = Assembly.GetAssembly(typeof(MainForm));
 			XmlDocument doc = new XmlDocument();
@@ -456,10 +454,9 @@ namespace OBVANIA.Net.Tester
             //got script node. now copy its file
             string file = Path.Combine(Path.GetDirectoryName(this.testsuitefilename), scriptnode.Attributes.GetNamedItem("file").Value);
 
-            string newfile = DateTime.Now.ToString("yyyy_MM_dd_h_m_ss") + ".testscript";
+            string newfile = DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss_fffffff") + ".testscript";
             string newfullfile = Path.Combine(Path.GetDirectoryName(file), newfile);
 
-            // File.Copy does not overwrite, so a same-second timestamp collision throws here.
             File.Copy(file, newfullfile);
 
             //got the script node. now copy
@@ -584,9 +581,8 @@ namespace OBVANIA.Net.Tester
 			//create name
 			DirectoryInfo rootdirectory = new DirectoryInfo(Path.GetDirectoryName(testsuitefilename));
 			string directoryname = rootdirectory.CreateSubdirectory("guimaps").FullName;
-			// The same second-resolution, 12-hour naming as test scripts applies here, with the
-			// same risk of collision.
-			string filename = Path.Combine(directoryname,DateTime.Now.ToString("yyyy_MM_dd_h_m_ss") + ".guimap");
+			// Stamped to the tick like test scripts.
+			string filename = Path.Combine(directoryname,DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss_fffffff") + ".guimap");
 			//create file
 			Assembly asm = Assembly.GetAssembly(typeof(MainForm));
 			XmlDocument doc = new XmlDocument();

@@ -50,9 +50,6 @@ namespace OBVANIA.Net.Tester.Tests
             TreeView tree = (TreeView)Modal.Get(explorer, "treeView");
             tree.SelectedNode = Find(tree.Nodes, selected);
             string prefilled = null;
-            //Script files are named by the second: one made in the suite's second would collide
-            for (int second = DateTime.Now.Second; DateTime.Now.Second == second; )
-                System.Threading.Thread.Sleep(20);
 
             Modal.Play(((ToolStripMenuItem)Modal.Get(explorer, menu + "ToolStripMenuItem")).PerformClick,
                 Modal.On(d => prefilled = d.Controls.Find("nameBox", true)[0].Text),
