@@ -53,8 +53,10 @@ namespace OBVANIA.Net.Tester
         public void RemoveContents()
         {
             treeView.Nodes.Clear(); // Removes test suite nodes   
-            // The subscription made on load is not removed here, so the old manager can still
-            // raise updates into this explorer.
+            // The subscription made on load goes too, so the old manager no longer raises updates
+            // into this explorer.
+            if (testsuitemanager != null)
+                testsuitemanager.TestSuiteManagerUpdated -= new EventHandler(testsuitemanager_TestSuiteManagerUpdated);
             testsuitemanager = null; // Sets testsuitemanager to null
         }
 

@@ -199,7 +199,7 @@ namespace OBVANIA.Net.Tester
             element.SetAttribute("AccessKey", automationElement.Current.AccessKey);
             element.SetAttribute("AcceleratorKey", automationElement.Current.AcceleratorKey);
             element.SetAttribute("HelpText", automationElement.Current.HelpText);
-            element.SetAttribute("BoundingRectangle", automationElement.Current.BoundingRectangle.ToString());
+            element.SetAttribute("BoundingRectangle", automationElement.Current.BoundingRectangle.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
             this.DocumentElement.AppendChild(element);
             this.SaveUIElementToFile();
@@ -280,7 +280,7 @@ namespace OBVANIA.Net.Tester
             element.SetAttribute("AccessKey", automationElement.Current.AccessKey);
             element.SetAttribute("AcceleratorKey", automationElement.Current.AcceleratorKey);
             element.SetAttribute("HelpText", automationElement.Current.HelpText);
-            element.SetAttribute("BoundingRectangle", automationElement.Current.BoundingRectangle.ToString());
+            element.SetAttribute("BoundingRectangle", automationElement.Current.BoundingRectangle.ToString(System.Globalization.CultureInfo.InvariantCulture));
             // Set to empty for every new control so that ReturnInnerText always finds the
             // attribute. Windows don't get it.
             element.SetAttribute("InnerText", "");
@@ -362,7 +362,7 @@ namespace OBVANIA.Net.Tester
             {
                 if (Int32.Parse(node.GetAttribute("ID")) == WindowID)
                 {
-                    node.SetAttribute("BoundingRectangle",BoundingRectangle.ToString());
+                    node.SetAttribute("BoundingRectangle",BoundingRectangle.ToString(System.Globalization.CultureInfo.InvariantCulture));
                     break;
                 }
             }

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Globalization;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -48,6 +50,9 @@ namespace OBVANIA.Net.Tester.Tests
             TestSuiteManager manager = Fixtures.NewSuite();
             AutForm aut = new AutForm();
             aut.textBox.AccessibleName = "Query";
+            // A culture that writes "1,5" still reads the window's stored rectangle back.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
             TestScriptEditor editor = StartRecording(manager, aut);
 
             aut.button.PerformClick();
@@ -55,10 +60,13 @@ namespace OBVANIA.Net.Tester.Tests
             Type(aut, "abc");
             aut.checkBox.Checked = true;
             Fixtures.Pump();
+            aut.Left += 20;
+            Fixtures.Pump();
             editor.UnSubscribeEvents();
             Fixtures.PumpUntil(() => stopped);
+            Thread.CurrentThread.CurrentCulture = culture;
 
-            Assert.Equal(new string[] { "Invoke  on Go", "SetValue abc on Query", "Toggle On on Option" }, Steps(manager, editor));
+            Assert.Equal(new string[] { "Invoke  on Go", "SetValue abc on Query", "Toggle On on Option", "Move " + aut.Left + "," + aut.Top + " on Application" }, Steps(manager, editor));
             Assert.Equal(4, new UIElements(manager.ReturnGUIMapFileName("GUIMap")).ReturnElementCollection(1).Count);
             aut.Close();
         }
