@@ -1831,11 +1831,11 @@ namespace OBVANIA.Net.Tester
 						// Move "150,120".
 						if((window_old_BoundingRectangle.Width == window_new_BoundingRectangle.Width) && (window_old_BoundingRectangle.Height == window_new_BoundingRectangle.Height)){
 							Operation="Move";
-							Value=window_new_BoundingRectangle.X.ToString() + "," + window_new_BoundingRectangle.Y.ToString();
+							Value=window_new_BoundingRectangle.X.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + window_new_BoundingRectangle.Y.ToString(System.Globalization.CultureInfo.InvariantCulture);
 						}
 						else{
 							Operation="Resize";
-							Value=window_new_BoundingRectangle.Width.ToString() + "," + window_new_BoundingRectangle.Height.ToString();
+							Value=window_new_BoundingRectangle.Width.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + window_new_BoundingRectangle.Height.ToString(System.Globalization.CultureInfo.InvariantCulture);
 						}
 						// The new rectangle becomes the baseline for the next comparison.
 						uiElements.SetWindowBoundingRectangle(WindowID, window_new_BoundingRectangle);
