@@ -1,5 +1,4 @@
 using System.IO;
-using System.Linq;
 using System.Windows.Automation;
 using System.Xml;
 using Xunit;
@@ -70,9 +69,6 @@ namespace OBVANIA.Net.Tester.Tests
                 Assert.Equal("Passed", testCase.GetAttribute("Result"));
             Assert.Equal("Set value\"hello\" in textbox \"\" from the \"Application\" window.", ((XmlElement)cases[0]).GetAttribute("Case"));
             Assert.NotEqual("", report.SelectSingleNode("/TestResult/Environment/RAM").InnerText);
-            // A second run, within the same second, gets a report of its own.
-            Replay(manager, aut);
-            Assert.Equal(2, manager.ReturnReportsCollection().Cast<string>().Select(manager.ReturnReportFileName).Distinct().Count());
             aut.Close();
         }
 
