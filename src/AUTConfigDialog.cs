@@ -26,7 +26,7 @@ namespace OBVANIA.Net.Tester
             timeout = AddRow("Startup timeout:", "timeout", 3);
             TestSuiteManager.AUTConfig config = testsuitemanager.ReturnAUTConfig();
             application.Text = config.Application;
-            arguments.Text = config.Arugments;
+            arguments.Text = config.Arguments;
             workingDirectory.Text = config.WorkingDirectory;
             timeout.Text = config.Timeout.ToString();
             Button ok = new Button();

@@ -211,7 +211,7 @@ namespace OBVANIA.Net.Tester
             TestSuiteManager.AUTConfig autconfig = testsuitemanager.ReturnAUTConfig();
             Process process = new Process();
             process.StartInfo.FileName = autconfig.Application;
-            process.StartInfo.Arguments = autconfig.Arugments;
+            process.StartInfo.Arguments = autconfig.Arguments;
             process.StartInfo.WorkingDirectory = autconfig.WorkingDirectory;
             process.StartInfo.UseShellExecute = false;
             try

@@ -17,13 +17,11 @@ namespace OBVANIA.Net.Tester
 		public string LastError;
 		public string testsuitepath;
 		private string testsuitefilename;
-		private EventHandler onTestSuiteManagerUpdated;
 		public event EventHandler TestSuiteManagerUpdated;
 		public TestSuiteManager()
 		{
-			// The handler is kept as a delegate so SaveTestSuite can raise the public event after
-			// each structural change. Listeners get null sender and null args from that path.
-			onTestSuiteManagerUpdated = new EventHandler(this.OnTestSuiteManagerUpdated);
+			// SaveTestSuite raises TestSuiteManagerUpdated after each structural change. Listeners
+			// get null sender and null args from that path.
 		}
 
 		private void OnTestSuiteManagerUpdated(object sender, EventArgs e)
@@ -160,7 +158,7 @@ namespace OBVANIA.Net.Tester
 			///<summary>
 			///Application Arguments
 			///</summary>
-			public string Arugments
+			public string Arguments
 			{
 				set
 				{
@@ -196,7 +194,7 @@ namespace OBVANIA.Net.Tester
 			AUTConfig autconfig = new AUTConfig();
 			XmlNode autconfignode = this.DocumentElement.GetElementsByTagName("autconfig")[0];
 			autconfig.Application = autconfignode.Attributes.GetNamedItem("application").Value;
-			autconfig.Arugments = autconfignode.Attributes.GetNamedItem("arguments").Value;
+			autconfig.Arguments = autconfignode.Attributes.GetNamedItem("arguments").Value;
 			autconfig.WorkingDirectory = autconfignode.Attributes.GetNamedItem("working_directory").Value;
 			// startup_timeout must hold an integer string. int.Parse throws on an empty or
 			// non-numeric value.
@@ -214,7 +212,7 @@ namespace OBVANIA.Net.Tester
 			// must already carry all four attributes, and the file is saved at once.
 			XmlNode autconfignode = this.DocumentElement.GetElementsByTagName("autconfig")[0];
 			autconfignode.Attributes.GetNamedItem("application").Value = autConfig.Application;
-			autconfignode.Attributes.GetNamedItem("arguments").Value = autConfig.Arugments;
+			autconfignode.Attributes.GetNamedItem("arguments").Value = autConfig.Arguments;
 			autconfignode.Attributes.GetNamedItem("working_directory").Value = autConfig.WorkingDirectory;
 			// Timeout is stored with ToString, so the value round-trips through int.Parse in
 			// ReturnAUTConfig.
@@ -460,13 +458,13 @@ namespace OBVANIA.Net.Tester
             File.Copy(file, newfullfile);
 
             //got the script node. now copy
-            XmlNode t = (XmlNode)scriptnode.Clone();
-            t.Attributes.GetNamedItem("name").Value = new_name;
+            XmlNode copynode = scriptnode.Clone();
+            copynode.Attributes.GetNamedItem("name").Value = new_name;
             // The new file is placed in the same directory as the source but is always recorded
             // under "testscripts\", whatever folder the source entry named.
-            t.Attributes.GetNamedItem("file").Value = "testscripts\\" + newfile;
+            copynode.Attributes.GetNamedItem("file").Value = "testscripts\\" + newfile;
 
-            testscriptsnode.AppendChild(t);
+            testscriptsnode.AppendChild(copynode);
 
             SaveTestSuite();
             return true;
@@ -589,10 +587,10 @@ namespace OBVANIA.Net.Tester
             doc.Load(asm.GetManifestResourceStream("OBVANIA.Net.Tester.Resources.testsuite.guimaps.guimap.xml"));
             doc.Save(filename);
 			//update the xml
-			XmlElement testscriptelement = this.CreateElement("guimap");
-			testscriptelement.SetAttribute("name",name);
-            testscriptelement.SetAttribute("file", "guimaps\\" + Path.GetFileName(filename));
-			guimapsnode.AppendChild(testscriptelement);
+			XmlElement guimapelement = this.CreateElement("guimap");
+			guimapelement.SetAttribute("name",name);
+            guimapelement.SetAttribute("file", "guimaps\\" + Path.GetFileName(filename));
+			guimapsnode.AppendChild(guimapelement);
 			//sve the test suite
             SaveTestSuite();
 
@@ -753,10 +751,10 @@ namespace OBVANIA.Net.Tester
         public void RemoveReport(string name)
         {
             //load reports element
-            XmlNode reportssnode = DocumentElement.GetElementsByTagName("reports")[0];
+            XmlNode reportsnode = DocumentElement.GetElementsByTagName("reports")[0];
             XmlNode reportnode = null;
             //loop through eerything inside reports and get current name
-            foreach (XmlNode childnode in reportssnode.ChildNodes)
+            foreach (XmlNode childnode in reportsnode.ChildNodes)
             {
                 if (childnode.Attributes.GetNamedItem("name").Value == name)
                 {
@@ -769,7 +767,7 @@ namespace OBVANIA.Net.Tester
             //got report node. now removes it
             string file = Path.Combine(Path.GetDirectoryName(testsuitefilename), reportnode.Attributes.GetNamedItem("file").Value);
             File.Delete(file);
-            reportssnode.RemoveChild(reportnode);
+            reportsnode.RemoveChild(reportnode);
             SaveTestSuite();
         }
 
@@ -781,9 +779,9 @@ namespace OBVANIA.Net.Tester
         public string ReturnReportFileName(string name)
         {
             //load reports element
-            XmlNode guimapsnode = DocumentElement.GetElementsByTagName("reports")[0];
+            XmlNode reportsnode = DocumentElement.GetElementsByTagName("reports")[0];
             //loop through eerything inside reports and get current name
-            foreach (XmlNode childnode in guimapsnode.ChildNodes)
+            foreach (XmlNode childnode in reportsnode.ChildNodes)
             {
                 if (childnode.Attributes.GetNamedItem("name").Value == name)
                 {
@@ -803,9 +801,9 @@ namespace OBVANIA.Net.Tester
         {
             ArrayList retarray = new ArrayList();
             //load reports element
-            XmlNode reportssnode = DocumentElement.GetElementsByTagName("reports")[0];
+            XmlNode reportsnode = DocumentElement.GetElementsByTagName("reports")[0];
             //loop through eerything inside reports and get current name
-            foreach (XmlNode childnode in reportssnode.ChildNodes)
+            foreach (XmlNode childnode in reportsnode.ChildNodes)
             {
                 retarray.Add(childnode.Attributes.GetNamedItem("name").Value);
             }

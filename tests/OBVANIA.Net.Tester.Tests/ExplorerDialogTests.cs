@@ -99,7 +99,7 @@ namespace OBVANIA.Net.Tester.Tests
 
             Assert.Equal(new[] { "app.exe", "-v", "C:\\app", "30" }, seen);
             TestSuiteManager.AUTConfig config = Saved().ReturnAUTConfig();
-            Assert.Equal(new object[] { "b.exe", "-x 1", "D:\\b", 45 }, new object[] { config.Application, config.Arugments, config.WorkingDirectory, config.Timeout });
+            Assert.Equal(new object[] { "b.exe", "-x 1", "D:\\b", 45 }, new object[] { config.Application, config.Arguments, config.WorkingDirectory, config.Timeout });
         }
 
         [Fact]
