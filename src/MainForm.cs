@@ -172,7 +172,7 @@ namespace OBVANIA.Net.Tester
             editor.LoadFile(name);
             editor.ExecutionCompleted += new EventHandler(editor_ExecutionCompleted);
             editor.RecorderStarted += new EventHandler(editor_RecorderStarted);
-            editor.RecorderStoped += new EventHandler(editor_RecorderStoped);
+            editor.RecorderStopped += new EventHandler(editor_RecorderStopped);
             TestSuiteManager manager = testsuitemanager;
             manager.UpdateScriptStatus(name, true);
             DockContent document = new DockContent();
@@ -267,7 +267,7 @@ namespace OBVANIA.Net.Tester
             SetCommands(false, true);
         }
 
-        private void editor_RecorderStoped(object sender, EventArgs e)
+        private void editor_RecorderStopped(object sender, EventArgs e)
         {
             SetCommands(true, false);
         }

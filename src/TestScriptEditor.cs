@@ -19,7 +19,7 @@ namespace OBVANIA.Net.Tester
 	public class TestScriptEditor : System.Windows.Forms.UserControl
 	{
 		public event EventHandler RecorderStarted;
-		public event EventHandler RecorderStoped;
+		public event EventHandler RecorderStopped;
 		public event EventHandler ExecutionCompleted;
 
 		//temporary fix for un documented feture not being cougth by playback engine
@@ -82,7 +82,7 @@ namespace OBVANIA.Net.Tester
 		/// </summary>
 		System.Windows.Forms.TreeNode NodeAfterSelectedNode;
 		private event	EventHandler onRecorderStarted;	
-		private event	EventHandler onRecorderStoped;	
+		private event	EventHandler onRecorderStopped;	
 		private event	EventHandler onExecutionCompleted;	
 		AutomationElement			rootElement;
 		AutomationElement			desktopElement;
@@ -96,8 +96,8 @@ namespace OBVANIA.Net.Tester
 		/// searching the element map.
 		/// </summary>
 		UIElement AUTUIElement;
-		IAsyncResult iasynresult;
-		ArrayList RunTimePropetiesCollection = new ArrayList();
+		IAsyncResult asyncResult;
+		ArrayList RunTimePropertiesCollection = new ArrayList();
 		/// <summary>
 		/// Starts as an empty node so the first recorded event always differs from it.
 		/// </summary>
@@ -281,7 +281,7 @@ namespace OBVANIA.Net.Tester
 			executeEventDelegate = new TreeEventDelegate(UpdateTreeToExec);
 			//editor events
 			onRecorderStarted += new EventHandler(OnRecorderStarted);			
-			onRecorderStoped += new EventHandler(OnRecorderStoped);			
+			onRecorderStopped += new EventHandler(OnRecorderStopped);			
 			onExecutionCompleted += new EventHandler(OnExecutionCompleted);			
 		}
 
@@ -1302,10 +1302,10 @@ namespace OBVANIA.Net.Tester
 			}
 		}
 			
-		private void OnRecorderStoped(object sender, EventArgs e)
+		private void OnRecorderStopped(object sender, EventArgs e)
 		{
-			if (RecorderStoped != null) {
-				RecorderStoped(sender, e);
+			if (RecorderStopped != null) {
+				RecorderStopped(sender, e);
 			}
 		}
 		private void OnExecutionCompleted(object sender, EventArgs e)
@@ -1364,7 +1364,7 @@ namespace OBVANIA.Net.Tester
 			LogEvent=true;
 		    // Posted, not called. It runs on the UI thread before any AddEvent posted later,
 		    // because posted calls run in order.
-		    iasynresult=BeginInvoke(treeEventDelegate);
+		    asyncResult=BeginInvoke(treeEventDelegate);
 			desktopElement	= AutomationElement.RootElement;
 			rootElement		= AutomationElement.FromHandle(windowHandle);
 
@@ -1372,7 +1372,7 @@ namespace OBVANIA.Net.Tester
 			
 			// Registers the application window's runtime id so that closing it can be recorded as
 			// a Close step on its WindowID.
-			UpdateRunTimePropetiesCollection(WindowID,rootElement.GetRuntimeId());
+			UpdateRunTimePropertiesCollection(WindowID,rootElement.GetRuntimeId());
 			
 			// Without a window handle BeginInvoke would throw, so no recording thread is started.
 			if(IsHandleCreated) {
@@ -1422,8 +1422,8 @@ namespace OBVANIA.Net.Tester
 			// Newly seen elements were added to the element map during recording. Saving it keeps
 			// the new steps' IDs resolvable.
 			uiElements.SaveUIElementToFile();	
-			// Posted so that RecorderStoped subscribers run after this method has finished.
-			BeginInvoke(onRecorderStoped,this,EventArgs.Empty);
+			// Posted so that RecorderStopped subscribers run after this method has finished.
+			BeginInvoke(onRecorderStopped,this,EventArgs.Empty);
 		}
 		private void StopExec()
 		{
@@ -1480,19 +1480,19 @@ namespace OBVANIA.Net.Tester
 					if (objPatt == null) 
 						return;
 					ArrayList menunames = new ArrayList();
-					AutomationElement parentlement = element;
+					AutomationElement parentElement = element;
 					// Walks up through nested menus, collecting item names from the innermost
 					// outwards and skipping Menu containers. The loop ends at the first ancestor
 					// that is neither a menu item nor a menu.
-					while(parentlement.Current.ControlType == ControlType.MenuItem || (parentlement.Current.ControlType == ControlType.Menu)){
-						if (parentlement.Current.ControlType != ControlType.Menu)
-							menunames.Add(parentlement.Current.Name);
-						parentlement= GetParent(parentlement);
+					while(parentElement.Current.ControlType == ControlType.MenuItem || (parentElement.Current.ControlType == ControlType.Menu)){
+						if (parentElement.Current.ControlType != ControlType.Menu)
+							menunames.Add(parentElement.Current.Name);
+						parentElement= GetParent(parentElement);
 					}
                     // The element recorded is that first non-menu ancestor, typically the menu
                     // bar, looked up under its top-level window.
-                    int WindowID = uiElements.ReturnWindowID(GetTopLevelWindow(parentlement));
-					int ElementID = uiElements.ReturnElementID(WindowID,parentlement);
+                    int WindowID = uiElements.ReturnWindowID(GetTopLevelWindow(parentElement));
+					int ElementID = uiElements.ReturnElementID(WindowID,parentElement);
 					const string Operation = "InvokeMenu";
 					string Value = "";
 					// The names are reversed into a path. Example: focus on "Open" under "File"
@@ -1509,34 +1509,34 @@ namespace OBVANIA.Net.Tester
 			else{//ele not AUTE
 				// Focus moving to any non-menu element commits the pending menu step. A menu item
 				// outside the application changes nothing.
-				AddMenuSelectionEventToEditior();
+				AddMenuSelectionEventToEditor();
 			}			
 	
 		}
-		private void AddMenuSelectionEventToEditior()
+		private void AddMenuSelectionEventToEditor()
 		{
 			if (lastSelectedMenu!=null){
 				// Pending typed text is committed before the menu step, so the two stay in the
 				// order they happened.
-				AddSetTextEventToEditior();
-				iasynresult = BeginInvoke(eventDelegate, new object[]{lastSelectedMenu});
+				AddSetTextEventToEditor();
+				asyncResult = BeginInvoke(eventDelegate, new object[]{lastSelectedMenu});
 			}//end : if (lastSelectedMenu!=null){
 			lastSelectedMenu = null;
 		}
 		
-		private void AddSetTextEventToEditior()
+		private void AddSetTextEventToEditor()
 		{
 			if (lastSetText!=null){
-				iasynresult = BeginInvoke(eventDelegate, new object[]{lastSetText});
+				asyncResult = BeginInvoke(eventDelegate, new object[]{lastSetText});
 				lastSetText = null;
 			}
 		}
 
-		private void UpdateRunTimePropetiesCollection(int WindowID, int[] RunTimeID)
+		private void UpdateRunTimePropertiesCollection(int WindowID, int[] RunTimeID)
 		{
 			bool found =false;
 			// One entry per WindowID. A window that is reopened gets its new runtime id.
-			foreach(RunTimeProperties rtpc in RunTimePropetiesCollection){
+			foreach(RunTimeProperties rtpc in RunTimePropertiesCollection){
 				if (rtpc.WindowID==WindowID){
 					rtpc.RunTimeID = RunTimeID;
 					found =true;
@@ -1547,18 +1547,18 @@ namespace OBVANIA.Net.Tester
 				RunTimeProperties rtpc = new RunTimeProperties();
 				rtpc.WindowID = WindowID;
 				rtpc.RunTimeID = RunTimeID;
-				RunTimePropetiesCollection.Add(rtpc);
+				RunTimePropertiesCollection.Add(rtpc);
 			}
 		}
 		private void OnAutomationEvent(object src, AutomationEventArgs e)
 		{			
 			// Any action event commits the pending menu step first.
-			AddMenuSelectionEventToEditior();			
+			AddMenuSelectionEventToEditor();			
 			AutomationElement element	= src as AutomationElement;
 			// Typing in a document is gathered into one pending SetText step. It is committed only
 			// when an event comes from some other element.
 			if (prevRichTextElement != element)
-				AddSetTextEventToEditior();
+				AddSetTextEventToEditor();
 
 			int		WindowID	= 0;
 			int		ElementID	= 0;
@@ -1571,7 +1571,7 @@ namespace OBVANIA.Net.Tester
 				// Each window that opens gets its own close handler. Its close records a Close
 				// step but does not stop recording.
 				if (e.EventId==WindowPattern.WindowOpenedEvent){
-					UpdateRunTimePropetiesCollection(WindowID,element.GetRuntimeId());
+					UpdateRunTimePropertiesCollection(WindowID,element.GetRuntimeId());
 					Automation.AddAutomationEventHandler(WindowPattern.WindowClosedEvent, element, TreeScope.Element, windowCloseHandler);
 				}
 				// For window steps ElementID equals WindowID.
@@ -1579,7 +1579,7 @@ namespace OBVANIA.Net.Tester
 				Operation = "SetFocus";
 				nodeEvent = new ActionNode(ElementID,WindowID,Operation,Value);
 				FormatActionNode(nodeEvent);
-				iasynresult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
+				asyncResult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
 			}
 			else if (element.Current.ControlType==ControlType.Button){
 				// Buttons that belong to a combobox, slider or spinner, or that sit inside a list,
@@ -1607,7 +1607,7 @@ namespace OBVANIA.Net.Tester
 				}				
 				nodeEvent = new ActionNode(ElementID,WindowID,Operation,Value);
 				FormatActionNode(nodeEvent);
-				iasynresult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
+				asyncResult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
 			}
 			else if (element.Current.ControlType==ControlType.Hyperlink){
 				WindowID =uiElements.ReturnWindowID(GetTopLevelWindow(element));
@@ -1617,7 +1617,7 @@ namespace OBVANIA.Net.Tester
 				}
 				nodeEvent = new ActionNode(ElementID,WindowID,Operation,Value);
 				FormatActionNode(nodeEvent);
-				iasynresult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
+				asyncResult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
 			}
 			
 			else if (element.Current.ControlType==ControlType.ListItem || element.Current.ControlType==ControlType.DataItem){
@@ -1654,7 +1654,7 @@ namespace OBVANIA.Net.Tester
 				Value = element.Current.Name;
 				nodeEvent = new ActionNode(ElementID,WindowID,Operation,Value);
 				FormatActionNode(nodeEvent);
-				iasynresult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
+				asyncResult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
 			}
 			
 			else if (element.Current.ControlType==ControlType.Edit){
@@ -1674,7 +1674,7 @@ namespace OBVANIA.Net.Tester
 						Value=selectedText;
 						nodeEvent = new ActionNode(ElementID,WindowID,Operation,Value);
 						FormatActionNode(nodeEvent);
-						iasynresult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
+						asyncResult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
 					}
 				}
 			}				
@@ -1686,7 +1686,7 @@ namespace OBVANIA.Net.Tester
 					Value="";
 					nodeEvent = new ActionNode(ElementID,WindowID,Operation,Value);
 					FormatActionNode(nodeEvent);
-					iasynresult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
+					asyncResult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
 				}
 			}
 			else if (element.Current.ControlType==ControlType.Document){
@@ -1698,12 +1698,12 @@ namespace OBVANIA.Net.Tester
 					TextPatternRange [] textPatternRangeArr = textPattern.GetSelection();
 					string selectedText = textPatternRangeArr[0].GetText(-1);
 					if (selectedText.Length>0){
-						AddSetTextEventToEditior();
+						AddSetTextEventToEditor();
 						Operation="SelectText";
 						Value=selectedText;
 						nodeEvent = new ActionNode(ElementID,WindowID,Operation,Value);
 						FormatActionNode(nodeEvent);
-						iasynresult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
+						asyncResult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
 					}
 					else{
 						// An empty selection in a document is taken as typing. The whole text is
@@ -1737,7 +1737,7 @@ namespace OBVANIA.Net.Tester
 					Value=element.Current.Name;
 					nodeEvent = new ActionNode(ElementID,WindowID,Operation,Value);
 					FormatActionNode(nodeEvent);
-					iasynresult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
+					asyncResult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
 				}
 			}
 			else if (element.Current.ControlType==ControlType.TreeItem){
@@ -1771,14 +1771,14 @@ namespace OBVANIA.Net.Tester
 				Value = element.Current.Name;
 				nodeEvent = new ActionNode(ElementID,WindowID,Operation,Value);
 				FormatActionNode(nodeEvent);
-				iasynresult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
+				asyncResult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
 			}
 		}
 
 		private void OnPropertyChange(object src, AutomationPropertyChangedEventArgs e)
 		{
-			AddMenuSelectionEventToEditior();			
-			AddSetTextEventToEditior();			
+			AddMenuSelectionEventToEditor();			
+			AddSetTextEventToEditor();			
 			AutomationElement element	= src as AutomationElement;
 
 			int		WindowID	= 0;
@@ -1796,7 +1796,7 @@ namespace OBVANIA.Net.Tester
 					Value = "";
 					nodeEvent = new ActionNode(ElementID,WindowID,Operation,Value);
 					FormatActionNode(nodeEvent);
-					iasynresult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
+					asyncResult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
 				}
 				else if (e.Property==WindowPatternIdentifiers.WindowVisualStateProperty){
 					// The new visual state as text. Only Normal, Maximized and Minimized set an
@@ -1813,7 +1813,7 @@ namespace OBVANIA.Net.Tester
 					Value="";
 					nodeEvent = new ActionNode(ElementID,WindowID,Operation,Value);
 					FormatActionNode(nodeEvent);
-					iasynresult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
+					asyncResult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
 				}
 				else if (e.Property==AutomationElementIdentifiers.BoundingRectangleProperty){
 					// The last known rectangle from the element map is compared with the current
@@ -1841,7 +1841,7 @@ namespace OBVANIA.Net.Tester
 						uiElements.SetWindowBoundingRectangle(WindowID, window_new_BoundingRectangle);
 						nodeEvent = new ActionNode(ElementID,WindowID,Operation,Value);
 						FormatActionNode(nodeEvent);
-						iasynresult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
+						asyncResult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
 					}
 				}
 			}
@@ -1866,7 +1866,7 @@ namespace OBVANIA.Net.Tester
 					nodeEvent = new ActionNode(ElementID,WindowID,Operation,Value);
 					FormatActionNode(nodeEvent);
 					prvIsCheckBoxEvent=true;
-					iasynresult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
+					asyncResult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
 				}
 			}
 
@@ -1881,7 +1881,7 @@ namespace OBVANIA.Net.Tester
 						Value="Collapse";
 					nodeEvent = new ActionNode(ElementID,WindowID,Operation,Value);
 					FormatActionNode(nodeEvent);
-					iasynresult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
+					asyncResult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
 				}
 				else if (e.Property==ValuePattern.ValueProperty){
 					if (prvIsComboBoxSelEvent){//Is Eventcatched for last combo item
@@ -1895,7 +1895,7 @@ namespace OBVANIA.Net.Tester
 					Value=e.NewValue.ToString();
 					nodeEvent = new ActionNode(ElementID,WindowID,Operation,Value);
 					FormatActionNode(nodeEvent);
-					iasynresult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
+					asyncResult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
 				}
 			}
 			else if ((element.Cached.ControlType==ControlType.List)||(element.Cached.ControlType==ControlType.DataGrid)){
@@ -1914,7 +1914,7 @@ namespace OBVANIA.Net.Tester
 				Value=e.NewValue.ToString();
 				nodeEvent = new ActionNode(ElementID,WindowID,Operation,Value);
 				FormatActionNode(nodeEvent);
-				iasynresult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
+				asyncResult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
 			}
 			else if (element.Cached.ControlType==ControlType.Edit){
 				WindowID    = uiElements.ReturnWindowID(GetTopLevelWindow(element));
@@ -1928,7 +1928,7 @@ namespace OBVANIA.Net.Tester
 					Value=e.NewValue.ToString();
 					nodeEvent = new ActionNode(ElementID,WindowID,Operation,Value);
 					FormatActionNode(nodeEvent);
-					iasynresult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
+					asyncResult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
 				}
 			}
 			else if (element.Cached.ControlType==ControlType.Spinner){
@@ -1939,7 +1939,7 @@ namespace OBVANIA.Net.Tester
 					Value=e.NewValue.ToString();
 					nodeEvent = new ActionNode(ElementID,WindowID,Operation,Value);
 					FormatActionNode(nodeEvent);
-					iasynresult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
+					asyncResult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
 				}
 			}
 			else if (element.Cached.ControlType==ControlType.Document){
@@ -1954,7 +1954,7 @@ namespace OBVANIA.Net.Tester
 				Value=e.NewValue.ToString();
 				nodeEvent = new ActionNode(ElementID,WindowID,Operation,Value);
 				FormatActionNode(nodeEvent);
-				iasynresult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
+				asyncResult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
 			}
 			else if (element.Cached.ControlType==ControlType.TreeItem){
 				WindowID    = uiElements.ReturnWindowID(GetTopLevelWindow(element));
@@ -1972,7 +1972,7 @@ namespace OBVANIA.Net.Tester
 					Value=element.Current.Name;
 					nodeEvent = new ActionNode(ElementID,WindowID,Operation,Value);
 					FormatActionNode(nodeEvent);
-					iasynresult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
+					asyncResult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
 				}
 			}
 			else if (element.Cached.ControlType==ControlType.Tree){
@@ -1987,7 +1987,7 @@ namespace OBVANIA.Net.Tester
 				Value=e.NewValue.ToString();
 				nodeEvent = new ActionNode(ElementID,WindowID,Operation,Value);
 				FormatActionNode(nodeEvent);
-				iasynresult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
+				asyncResult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
 			}
 
 			else if (element.Cached.ControlType==ControlType.Slider){
@@ -1998,7 +1998,7 @@ namespace OBVANIA.Net.Tester
 					Value=e.NewValue.ToString();
 					nodeEvent = new ActionNode(ElementID,WindowID,Operation,Value);
 					FormatActionNode(nodeEvent);
-					iasynresult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
+					asyncResult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
 				}
 			}
 		}
@@ -2008,7 +2008,7 @@ namespace OBVANIA.Net.Tester
 			// ends.
 			OnWindowClose(src, e);
             //prevent leaking when unattended
-            iasynresult = BeginInvoke(stopRecDelegate); 
+            asyncResult = BeginInvoke(stopRecDelegate); 
 		}
 		//whenever this condition occurs we need go back to its parent
 		void OnWindowClose(object src, AutomationEventArgs e)
@@ -2020,7 +2020,7 @@ namespace OBVANIA.Net.Tester
 			string Operation="Close";
 			string Value="";
 			ActionNode nodeEvent;
-			foreach(RunTimeProperties rtpc in RunTimePropetiesCollection){
+			foreach(RunTimeProperties rtpc in RunTimePropertiesCollection){
 				int[] runtimeid = windowEvent.GetRuntimeId();
 				// Only the first two parts of the runtime ids are compared. The first matching
 				// window gets the Close step.
@@ -2028,7 +2028,7 @@ namespace OBVANIA.Net.Tester
 					WindowID = rtpc.WindowID;
 					nodeEvent = new ActionNode(WindowID,WindowID,Operation,Value);
 					FormatActionNode(nodeEvent);
-					iasynresult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
+					asyncResult = BeginInvoke(eventDelegate, new object[]{nodeEvent});
 					break;
 				}
 			}
@@ -2079,7 +2079,7 @@ namespace OBVANIA.Net.Tester
 			WindowHandle = windowHandle;
 			// Locks the tree through the UI thread. Without a handle this step is skipped.
 			if(IsHandleCreated) {
-				iasynresult= BeginInvoke(executeEventDelegate);
+				asyncResult= BeginInvoke(executeEventDelegate);
 			}
 			rootElement		= AutomationElement.FromHandle(windowHandle);
 			// ElementID 1 in ExecuteAction refers to this wrapper.
@@ -2113,7 +2113,7 @@ namespace OBVANIA.Net.Tester
 				bool start=false;
 				foreach (ActionNode actionNode in ParentNode.Nodes)
 				{
-					if (actionNode== (ActionNode)CurrentNode)
+					if (actionNode == CurrentNode)
 						start=true;
 					if (start)
 						ExecuteAction(actionNode);
@@ -2126,7 +2126,7 @@ namespace OBVANIA.Net.Tester
 			// The report is saved before the UI is unlocked and the completion event is raised.
 			testResult.Save();
 			if(IsHandleCreated) {
-				iasynresult=BeginInvoke(stopExecDelegate);
+				asyncResult=BeginInvoke(stopExecDelegate);
 				BeginInvoke(onExecutionCompleted, new object[]{this,EventArgs.Empty});
 			}
 		}
@@ -2308,12 +2308,12 @@ namespace OBVANIA.Net.Tester
                         {
                             // A separate editor loads the named script and starts its own replay
                             // thread and report. This step does not wait for it.
-                            TestScriptEditor testscrpteditor = new TestScriptEditor();
-                            testscrpteditor.testsuitemanager = testsuitemanager;
-                            testscrpteditor.IconList = this.IconList;
-                            testscrpteditor.LoadFile(testscriptfilename);
-                            testscrpteditor.GetReadyToExecute(EXECUTEFROMTOP);
-                            testscrpteditor.StartExecuting(WindowHandle);
+                            TestScriptEditor nestedEditor = new TestScriptEditor();
+                            nestedEditor.testsuitemanager = testsuitemanager;
+                            nestedEditor.IconList = this.IconList;
+                            nestedEditor.LoadFile(testscriptfilename);
+                            nestedEditor.GetReadyToExecute(EXECUTEFROMTOP);
+                            nestedEditor.StartExecuting(WindowHandle);
                         }
                         // Passes as soon as loading and starting throw nothing, whatever the
                         // nested script's outcome.

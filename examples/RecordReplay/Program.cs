@@ -52,7 +52,7 @@ static class Program
 
         bool recording = false;
         editor.RecorderStarted += delegate { recording = true; };
-        editor.RecorderStoped += delegate { recording = false; };
+        editor.RecorderStopped += delegate { recording = false; };
         editor.StartRecording(application.Handle);
         PumpUntil(() => recording);
 

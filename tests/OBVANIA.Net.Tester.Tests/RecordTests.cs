@@ -15,7 +15,7 @@ namespace OBVANIA.Net.Tester.Tests
             TestScriptEditor editor = Fixtures.NewEditor(manager);
             started = stopped = false;
             editor.RecorderStarted += delegate { started = true; };
-            editor.RecorderStoped += delegate { stopped = true; };
+            editor.RecorderStopped += delegate { stopped = true; };
             editor.StartRecording(aut.Handle);
             Fixtures.PumpUntil(() => started);
             return editor;
