@@ -54,13 +54,13 @@ namespace OBVANIA.Net.Tester
                     // The match is on the exact runtime type, so a subclass of these four, a
                     // DummyNode or a plain TreeNode child is skipped and missing from the copy.
                     if (typeofNode == typeof(ActionNode))
-                        destNode.Nodes.Add((ActionNode)(((ActionNode)(sourceNode.Nodes[i])).Clone()));
+                        destNode.Nodes.Add((ActionNode)sourceNode.Nodes[i].Clone());
                     else if (typeofNode == typeof(TrueNode))
-                        destNode.Nodes.Add((TrueNode)(((TrueNode)(sourceNode.Nodes[i])).Clone()));
+                        destNode.Nodes.Add((TrueNode)sourceNode.Nodes[i].Clone());
                     else if (typeofNode == typeof(FalseNode))
-                        destNode.Nodes.Add((FalseNode)(((FalseNode)(sourceNode.Nodes[i])).Clone()));
+                        destNode.Nodes.Add((FalseNode)sourceNode.Nodes[i].Clone());
                     else if (typeofNode == typeof(LoopNode))
-                        destNode.Nodes.Add((LoopNode)(((LoopNode)(sourceNode.Nodes[i])).Clone()));
+                        destNode.Nodes.Add((LoopNode)sourceNode.Nodes[i].Clone());
                 }
             }
         }
@@ -96,13 +96,13 @@ namespace OBVANIA.Net.Tester
                 {
                     Type typeofNode = sourceNode.Nodes[i].GetType();
                     if (typeofNode == typeof(ActionNode))
-                        destNode.Nodes.Add((ActionNode)(((ActionNode)(sourceNode.Nodes[i])).Clone()));
+                        destNode.Nodes.Add((ActionNode)sourceNode.Nodes[i].Clone());
                     else if (typeofNode == typeof(TrueNode))
-                        destNode.Nodes.Add((TrueNode)(((TrueNode)(sourceNode.Nodes[i])).Clone()));
+                        destNode.Nodes.Add((TrueNode)sourceNode.Nodes[i].Clone());
                     else if (typeofNode == typeof(FalseNode))
-                        destNode.Nodes.Add((FalseNode)(((FalseNode)(sourceNode.Nodes[i])).Clone()));
+                        destNode.Nodes.Add((FalseNode)sourceNode.Nodes[i].Clone());
                     else if (typeofNode == typeof(LoopNode))
-                        destNode.Nodes.Add((LoopNode)(((LoopNode)(sourceNode.Nodes[i])).Clone()));
+                        destNode.Nodes.Add((LoopNode)sourceNode.Nodes[i].Clone());
                 }
             }
         }
@@ -138,13 +138,13 @@ namespace OBVANIA.Net.Tester
                 {
                     Type typeofNode = sourceNode.Nodes[i].GetType();
                     if (typeofNode == typeof(ActionNode))
-                        destNode.Nodes.Add((ActionNode)(((ActionNode)(sourceNode.Nodes[i])).Clone()));
+                        destNode.Nodes.Add((ActionNode)sourceNode.Nodes[i].Clone());
                     else if (typeofNode == typeof(TrueNode))
-                        destNode.Nodes.Add((TrueNode)(((TrueNode)(sourceNode.Nodes[i])).Clone()));
+                        destNode.Nodes.Add((TrueNode)sourceNode.Nodes[i].Clone());
                     else if (typeofNode == typeof(FalseNode))
-                        destNode.Nodes.Add((FalseNode)(((FalseNode)(sourceNode.Nodes[i])).Clone()));
+                        destNode.Nodes.Add((FalseNode)sourceNode.Nodes[i].Clone());
                     else if (typeofNode == typeof(LoopNode))
-                        destNode.Nodes.Add((LoopNode)(((LoopNode)(sourceNode.Nodes[i])).Clone()));
+                        destNode.Nodes.Add((LoopNode)sourceNode.Nodes[i].Clone());
                 }
             }
         }
@@ -225,13 +225,13 @@ namespace OBVANIA.Net.Tester
                 {
                     Type typeofNode = sourceNode.Nodes[i].GetType();
                     if (typeofNode == typeof(ActionNode))
-                        destNode.Nodes.Add((ActionNode)(((ActionNode)(sourceNode.Nodes[i])).Clone()));
+                        destNode.Nodes.Add((ActionNode)sourceNode.Nodes[i].Clone());
                     else if (typeofNode == typeof(TrueNode))
-                        destNode.Nodes.Add((TrueNode)(((TrueNode)(sourceNode.Nodes[i])).Clone()));
+                        destNode.Nodes.Add((TrueNode)sourceNode.Nodes[i].Clone());
                     else if (typeofNode == typeof(FalseNode))
-                        destNode.Nodes.Add((FalseNode)(((FalseNode)(sourceNode.Nodes[i])).Clone()));
+                        destNode.Nodes.Add((FalseNode)sourceNode.Nodes[i].Clone());
                     else if (typeofNode == typeof(LoopNode))
-                        destNode.Nodes.Add((LoopNode)(((LoopNode)(sourceNode.Nodes[i])).Clone()));
+                        destNode.Nodes.Add((LoopNode)sourceNode.Nodes[i].Clone());
                 }
             }
         }

@@ -61,62 +61,62 @@ namespace OBVANIA.Net.Tester
 			// in the tree's image list, so reordering that list changes the icons.
 			if(elementtype == "ControlType.Window")
 			{
-				return 0;
+				return (int)Icons.Windows;
 			}
 			else if(elementtype == "ControlType.Button")
 			{
-				return 1;
+				return (int)Icons.Button;
 			}
 			else if(elementtype == "ControlType.Hyperlink")
 			{
-				return 9;
+				return (int)Icons.Referal;
 			}
 			else if(elementtype == "ControlType.CheckBox")
 			{
-				return 2;
+				return (int)Icons.CheckBox;
 			}
 			else if(elementtype == "ControlType.ComboBox")
 			{
-				return 4;
+				return (int)Icons.FormTextBox;
 			}
 			else if(elementtype == "ControlType.List" || elementtype== "ControlType.DataGrid")
 			{
-				return 3;
+				return (int)Icons.SelectList;
 			}
 			else if(elementtype == "ControlType.Edit")
 			{
-				return 24;
+				return (int)Icons.TextFile;
 			}
 			else if(elementtype == "ControlType.Spinner")
 			{
-				return 16;
+				return (int)Icons.OriginalFileRestore;
 			}
 			else if(elementtype == "ControlType.MenuBar")
 			{
-				return 13;
+				return (int)Icons.AssemblyGroup;
 			}
 			else if(elementtype == "ControlType.RadioButton")
 			{
-				return 19;
+				return (int)Icons.RadioButton;
 			}
 			else if(elementtype == "ControlType.Document")
 			{
-				return 20;
+				return (int)Icons.OriginalFile;
 			}
 			else if(elementtype == "ControlType.Tab")
 			{
-				return 23;
+				return (int)Icons.Tab;
 			}
 			else if(elementtype == "ControlType.Tree")
 			{
-				return 29;
+				return (int)Icons.TreeView;
 			}
 			else if(elementtype == "ControlType.Slider")
 			{
-				return 28;
+				return (int)Icons.Property;
 			}
 			// Unlisted types fall back to the Window icon.
-			return 0; // index zero corresponds to Window
+			return (int)Icons.Windows;
 
 		}
 	}
