@@ -42,8 +42,8 @@ namespace OBVANIA.Net.Tester
             OBVANIA.Net.Common.GetMachineInfo MachineInfo = new Common.GetMachineInfo();
 
             XmlElement Environment = CreateElement("Environment");
-            XmlElement MechineName = CreateElement("MachineName");
-            MechineName.InnerText = MachineInfo.GetSystemName();
+            XmlElement MachineName = CreateElement("MachineName");
+            MachineName.InnerText = MachineInfo.GetSystemName();
             XmlElement Os = CreateElement("OS");
             Os.InnerText = MachineInfo.GetOperatingSystem();
             XmlElement Processor = CreateElement("Processor");
@@ -51,7 +51,7 @@ namespace OBVANIA.Net.Tester
             XmlElement RAM = CreateElement("RAM");
             RAM.InnerText = MachineInfo.GetTotalPhysicalMemory();
 
-            Environment.AppendChild(MechineName);
+            Environment.AppendChild(MachineName);
             Environment.AppendChild(Os);
             Environment.AppendChild(Processor);
             Environment.AppendChild(RAM);

@@ -15,7 +15,7 @@ namespace OBVANIA.Net.Tester
         public delegate void TestSuiteExplorerEventHandler(TreeNode e); //Used to tell ApplicationController that we want to generate node dependant content
         public event TestSuiteExplorerEventHandler NodeSelected; //Used to tell ApplicationController that we want to generate node dependant content
         private delegate void UpdateEventDelegate(); //Please see form load and UpdateTestSuiteExplorer() inside event testsuitemanager for usage. Found out how to fix cross threading problem on wikipedia
-        private event UpdateEventDelegate updateEventReceivied; //Used to update explorer during event testsuitemanager (thread operation)
+        private event UpdateEventDelegate updateEventReceived; //Used to update explorer during event testsuitemanager (thread operation)
         public ImageList IconList; //Icon list used by the tree nodes
         public TestSuiteManager testsuitemanager; //Remember which methods we have we can call from the TestSuiteManager
 
@@ -24,7 +24,7 @@ namespace OBVANIA.Net.Tester
         public TestSuiteExplorer()
         {
             InitializeComponent();
-            updateEventReceivied = new UpdateEventDelegate(UpdateExplorer);
+            updateEventReceived = new UpdateEventDelegate(UpdateExplorer);
         }
 
         private void UpdateExplorer()
@@ -68,7 +68,7 @@ namespace OBVANIA.Net.Tester
                 // this event from another thread. Without a window handle BeginInvoke would throw,
                 // so updates arriving before the handle exists or after it is destroyed are
                 // dropped.
-                BeginInvoke(updateEventReceivied);
+                BeginInvoke(updateEventReceived);
             }
         }
 
@@ -92,30 +92,30 @@ namespace OBVANIA.Net.Tester
             TestsuiteNode.Nodes.Add(TestScriptsRootNode);
             GUIMapsNode GUIMapRootNode = new GUIMapsNode(); //GUI root node
             TestsuiteNode.Nodes.Add(GUIMapRootNode);
-            ReportsNode Reportsrootnode = new ReportsNode();
-            TestsuiteNode.Nodes.Add(Reportsrootnode);
+            ReportsNode ReportsRootNode = new ReportsNode();
+            TestsuiteNode.Nodes.Add(ReportsRootNode);
             //Children to the root nodes are inserted
-            foreach (string gfxTestScriptName in testsuitemanager.ReturnTestScriptsCollection())
+            foreach (string testScriptName in testsuitemanager.ReturnTestScriptsCollection())
             {
-                TestScriptNode TestScriptsChildNode = new TestScriptNode(gfxTestScriptName);
+                TestScriptNode TestScriptsChildNode = new TestScriptNode(testScriptName);
                 // Delete, rename and copy all go through this menu. GUI map nodes get it too,
                 // without Copy (see ContextMenuRenameRemove_Opening).
                 TestScriptsChildNode.ContextMenuStrip = this.ContextMenuRenameRemove;
                 TestScriptsRootNode.Nodes.Add(TestScriptsChildNode);
             }
 
-            foreach (string gfxTestScriptName in testsuitemanager.ReturnGUIMapsCollection())
+            foreach (string guiMapName in testsuitemanager.ReturnGUIMapsCollection())
             {
-                GUIMapNode GUIMapChildNode = new GUIMapNode(gfxTestScriptName);
+                GUIMapNode GUIMapChildNode = new GUIMapNode(guiMapName);
                 GUIMapChildNode.ContextMenuStrip = this.ContextMenuRenameRemove;
                 GUIMapRootNode.Nodes.Add(GUIMapChildNode);
             }
 
-            foreach (string gfxReportName in testsuitemanager.ReturnReportsCollection())
+            foreach (string reportName in testsuitemanager.ReturnReportsCollection())
             {
-                ReportNode ReportChildNode = new ReportNode(gfxReportName);
+                ReportNode ReportChildNode = new ReportNode(reportName);
                 ReportChildNode.ContextMenuStrip = this.ContextMenuReport;
-                Reportsrootnode.Nodes.Add(ReportChildNode);
+                ReportsRootNode.Nodes.Add(ReportChildNode);
             }
             
             treeView.ExpandAll(); //We expand all tree nodes 
