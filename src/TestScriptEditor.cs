@@ -1315,7 +1315,7 @@ namespace OBVANIA.Net.Tester
 			}
 		}
 
-		private void AddEvent(ActionNode events)
+		private void AddEvent(ActionNode eventNode)
 		{
 			// Turning LogEvent off keeps recording running but drops incoming steps.
 			if (!LogEvent)
@@ -1326,9 +1326,9 @@ namespace OBVANIA.Net.Tester
 				NodeAfterSelectedNode.Parent.Expand();
 			// An event equal to the previous one is dropped, because UI Automation often reports
 			// the same action twice. prevActionNode moves on even when the event is dropped.
-			if (!events.isEquals(prevActionNode))
-				NodeAfterSelectedNode.Parent.Nodes.Insert(NodeAfterSelectedNode.Index , events);
-			prevActionNode=events;
+			if (!eventNode.isEquals(prevActionNode))
+				NodeAfterSelectedNode.Parent.Nodes.Insert(NodeAfterSelectedNode.Index , eventNode);
+			prevActionNode=eventNode;
 		}
 
 		private void UpdateTreeToRec()
@@ -2275,23 +2275,23 @@ namespace OBVANIA.Net.Tester
 			else{
 				if (actionNode.Operation == "Delay"){
 					// Non-numeric delays become 0.
-					int dResult=0;
+					int milliseconds=0;
 					try{
-						dResult = int.Parse(actionNode.Value);
+						milliseconds = int.Parse(actionNode.Value);
 					}catch(Exception){
-						dResult = 0;
+						milliseconds = 0;
 					}
-					result = uiElement.WaitFor(dResult);
+					result = uiElement.WaitFor(milliseconds);
 				}
 				else if (actionNode.Operation == "Loop"){
 					// Non-numeric loop counts become 1.
-					int dResult=1;
+					int count=1;
 					try{
-						dResult = int.Parse(actionNode.Value);
+						count = int.Parse(actionNode.Value);
 					}catch(Exception){
-						dResult = 1;
+						count = 1;
 					}
-					DoLoop(actionNode,dResult);
+					DoLoop(actionNode,count);
 					// The Loop step itself adds no report line. Only the steps inside it are
 					// reported.
 					return;

@@ -12,8 +12,8 @@ namespace OBVANIA.Net.Tester
     /// </summary>
     public class TestSuiteExplorer : ToolWindow // The explorer extends the weifen luo windows form property tool window
     {
-        public delegate void TestSuiteExplorerEventHandler(TreeNode e); //Used to tell ApplicationController that we want to generate node dependant content
-        public event TestSuiteExplorerEventHandler NodeSelected; //Used to tell ApplicationController that we want to generate node dependant content
+        public delegate void TestSuiteExplorerEventHandler(TreeNode e); //Used to tell MainForm that we want to generate node dependant content
+        public event TestSuiteExplorerEventHandler NodeSelected; //Used to tell MainForm that we want to generate node dependant content
         private delegate void UpdateEventDelegate(); //Please see form load and UpdateTestSuiteExplorer() inside event testsuitemanager for usage. Found out how to fix cross threading problem on wikipedia
         private event UpdateEventDelegate updateEventReceived; //Used to update explorer during event testsuitemanager (thread operation)
         public ImageList IconList; //Icon list used by the tree nodes
@@ -121,7 +121,7 @@ namespace OBVANIA.Net.Tester
             treeView.ExpandAll(); //We expand all tree nodes 
         }
 
-        // Tells the application controller that we want to populate the middle dock container with the appropiate test script gui
+        // Tells MainForm that we want to populate the middle dock container with the appropiate test script gui
 
         private void treeView_NodeMouseDoubleClick(object sender, TreeNodeMouseClickEventArgs e)
         {

@@ -119,7 +119,7 @@ namespace OBVANIA.Net.Tester
 
         public System.Collections.ArrayList ReturnElementCollection(int WindowID)
         {
-            System.Collections.ArrayList ar = new System.Collections.ArrayList();
+            System.Collections.ArrayList elements = new System.Collections.ArrayList();
             foreach (XmlNode node in this.DocumentElement.ChildNodes)
             {
                 
@@ -127,15 +127,15 @@ namespace OBVANIA.Net.Tester
                 {
                     // The window comes first in the list, then its controls in document order. The
                     // list is empty if no window has this ID.
-                    ar.Add(new UIElement(node.Attributes.GetNamedItem("AutomationId").Value, Int32.Parse(node.Attributes.GetNamedItem("ID").Value), Int32.Parse(node.Attributes.GetNamedItem("WindowID").Value), node.Attributes.GetNamedItem("Name").Value, node.Attributes.GetNamedItem("ControlType").Value, node.Attributes.GetNamedItem("Name").Value));
-                    foreach (XmlNode node2 in node.ChildNodes)
+                    elements.Add(new UIElement(node.Attributes.GetNamedItem("AutomationId").Value, Int32.Parse(node.Attributes.GetNamedItem("ID").Value), Int32.Parse(node.Attributes.GetNamedItem("WindowID").Value), node.Attributes.GetNamedItem("Name").Value, node.Attributes.GetNamedItem("ControlType").Value, node.Attributes.GetNamedItem("Name").Value));
+                    foreach (XmlNode Childnode in node.ChildNodes)
                     {
-                        ar.Add(new UIElement(node2.Attributes.GetNamedItem("AutomationId").Value, Int32.Parse(node2.Attributes.GetNamedItem("ID").Value), Int32.Parse(node2.Attributes.GetNamedItem("WindowID").Value), node2.Attributes.GetNamedItem("Name").Value, node2.Attributes.GetNamedItem("ControlType").Value, node.Attributes.GetNamedItem("Name").Value));
+                        elements.Add(new UIElement(Childnode.Attributes.GetNamedItem("AutomationId").Value, Int32.Parse(Childnode.Attributes.GetNamedItem("ID").Value), Int32.Parse(Childnode.Attributes.GetNamedItem("WindowID").Value), Childnode.Attributes.GetNamedItem("Name").Value, Childnode.Attributes.GetNamedItem("ControlType").Value, node.Attributes.GetNamedItem("Name").Value));
                     }
                     break;
                 }
             }
-            return ar;
+            return elements;
         }
 
 
